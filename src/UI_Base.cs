@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class UI_Base : MonoBehaviour
+{
+    public bool IsAct()
+    {
+        return gameObject.activeSelf;
+    }
+}
