@@ -344,7 +344,7 @@ public class Data_Player{
 			m_MaxScore		= m_CurScore;
 
 		UI_Main._Instance.RefreshUI(Type_MainUI.Type_Score);
-		UI_Main._Instance.RefreshUI(Type_MainUI.Type_Top);
+		UI_Main._Instance.RefreshUI(Type_MainUI.Type_TopScore);
 	}
 
 	public void AddGold(int nNum){

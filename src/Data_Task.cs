@@ -30,10 +30,7 @@ public class Data_Task_Act{
 	public  Dictionary<Type_Condition,List<Data_Condition>> m_Condition = new Dictionary<Type_Condition, List<Data_Condition>>();
 
 	public void ClearCondition(){
-		foreach (KeyValuePair<Type_Condition, List<Data_Condition>> item in m_Condition)
-		{
-			item.Value.Clear();
-		}
+		m_Condition.Clear();
 	}
 
 	public float GetProgress(){

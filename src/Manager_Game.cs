@@ -638,7 +638,6 @@ public class Manager_Game : MonoBehaviour
             (newBall.gameObject.GetComponent<SphereCollider>() as Collider).isTrigger = true;
 
             Manager_Task._Instance.RefreshTask(Type_Condition.Type_Combine,1, iColLv, newBall.BallType);
-            Manager_Task._Instance.RefreshTask(Type_Condition.Type_ShotLimit, 1, iColLv, newBall.BallType);
         }
     }
     public void Bomb_Collision(Ctr_Ball Bomb)

@@ -20,8 +20,8 @@ public class Manager_Task : MonoBehaviour
     /// </summary>
     private Dictionary<int, Data_Task> m_TaskList = new Dictionary<int, Data_Task>();
     /// <summary>
-    /// The single live task. Its CurTask and condition counters are reused from one task to the
-    /// next rather than reallocated.
+    /// The single live task, reused from one task to the next; ClearCondition drops the last
+    /// task's counters, so that only this task's condition types are present.
     /// </summary>
     private Data_Task_Act m_ActTask = new Data_Task_Act();
     /// <summary>
@@ -240,6 +240,9 @@ public class Manager_Task : MonoBehaviour
             {
                 return false;
             }
+            // Built once CurTask is set and before the counters, so that a colour counter takes the
+            // colour GetFormatString draws into TaskValue.
+            m_ActTask.strDesc = GetFormatString();
             // TaskCondition and TaskValue are parallel arrays, with value i as the target for
             // condition i, so TaskValue must be at least as long as TaskCondition.
             for (int i = 0; i < m_ActTask.CurTask.TaskCondition.Length; i++)
@@ -260,9 +263,6 @@ public class Manager_Task : MonoBehaviour
                     m_ActTask.InitCondition((Type_Condition)m_ActTask.CurTask.TaskCondition[i], m_ActTask.CurTask.TaskValue[i]);
                 }
             }
-            // Built only after CurTask and the counters are set, because GetFormatString reads
-            // CurTask.
-            m_ActTask.strDesc = GetFormatString();
             UI_Task._Instance.ShowTask(m_ActTask.strDesc);
             return true;
         }
@@ -292,7 +292,7 @@ public class Manager_Task : MonoBehaviour
     /// Single entry point for progress events. nValue is used only for reach-power, while Col and
     /// BallType are used only for merges.
     /// </summary>
-    public void RefreshTask(Type_Condition CurType, int nValue, int Col,Type_Ball BallType)
+    public void RefreshTask(Type_Condition CurType, int nValue, int Col = 0, Type_Ball BallType = Type_Ball.Max)
     {
         if (!m_RunTask) { return; }
         // Events of a type the active task lacks are dropped.
@@ -313,12 +313,12 @@ public class Manager_Task : MonoBehaviour
                 }                
                 break;
             case Type_Condition.Type_Combine:                
-                // With a colour condition present, a merge counts only when Col equals this
-                // counter's MaxCondition. With a flash condition, only flash balls count.
+                // With a colour condition present, a merge counts only when Col equals the colour
+                // condition's MaxCondition. With a flash condition, only flash balls count.
                 // Otherwise every merge counts.
                 if (m_ActTask.m_Condition.ContainsKey(Type_Condition.Type_Col))
                 {
-                    if (Col== m_ActTask.m_Condition[CurType][0].MaxCondition)
+                    if (Col== m_ActTask.m_Condition[Type_Condition.Type_Col][0].MaxCondition)
                     {
                         m_ActTask.m_Condition[CurType][0].nCondition += 1;
                     }
@@ -408,6 +408,7 @@ public class Manager_Task : MonoBehaviour
     }
     public void UpdateShotCnt(int PowerNum)
     {
+        RefreshTask(Type_Condition.Type_ShotLimit, PowerNum);
     }
     /// <summary>
     /// Stops counting and hides the progress bar before the reward is shown.
