@@ -102,7 +102,7 @@ static class Program
 
     static GameObject Find(string path)
     {
-        GameObject go = GameObject.Find(path);
+        GameObject go = Host.Resolve(path);
         if (go == null) throw new Exception("no object at " + path);
         return go;
     }

@@ -120,7 +120,7 @@ public class iTween : MonoBehaviour
             Apply(tw, tw.vTo);
             m_Tweens.Remove(tw);
             if (tw.strComplete != null && tw.CompleteTarget != null)
-                tw.CompleteTarget.SendMessage(tw.strComplete);
+                tw.CompleteTarget.SendMessage(tw.strComplete, SendMessageOptions.DontRequireReceiver);
         }
     }
 

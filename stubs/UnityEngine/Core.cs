@@ -119,6 +119,10 @@ namespace UnityEngine
             }
             return default(T);
         }
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
+        {
+            return m_Transform.GetComponentsInChildren<T>(includeInactive);
+        }
         public T GetComponentInParent<T>()
         {
             for (Transform t = m_Transform; t != null; t = t.m_Parent)
@@ -170,6 +174,14 @@ namespace UnityEngine
         public T[] GetComponents<T>() { return m_GameObject.GetComponents<T>(); }
         public T GetComponentInChildren<T>(bool includeInactive = false) { return m_GameObject.GetComponentInChildren<T>(includeInactive); }
         public T GetComponentInParent<T>() { return m_GameObject.GetComponentInParent<T>(); }
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
+        {
+            List<T> list = new List<T>();
+            if (!includeInactive && !gameObject.activeInHierarchy) return list.ToArray();
+            list.AddRange(GetComponents<T>());
+            foreach (Transform c in transform.m_Children) list.AddRange(c.GetComponentsInChildren<T>(includeInactive));
+            return list.ToArray();
+        }
         public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { m_GameObject.SendMessage(methodName, value, options); }
         // Engine components' per-frame work (Animator), run after Update.
         internal virtual void EngineUpdate() { }

@@ -368,6 +368,27 @@ namespace UnityEngine
             return go;
         }
 
+        // A host path is GameObject.Find's, where "Name#2" takes the third active child of that name.
+        public static GameObject Resolve(string path)
+        {
+            string[] parts = path.Split('/');
+            int first = Array.FindIndex(parts, p => p.Contains('#'));
+            if (first < 0) return Find(path);
+            GameObject cur = first == 0 ? null : Find(string.Join("/", parts.Take(first)));
+            if (first > 0 && cur == null) return null;
+            for (int i = first; i < parts.Length; i++)
+            {
+                int hash = parts[i].IndexOf('#');
+                string name = hash < 0 ? parts[i] : parts[i].Substring(0, hash);
+                int index = hash < 0 ? 0 : int.Parse(parts[i].Substring(hash + 1));
+                IEnumerable<Transform> pool = cur != null ? cur.transform.m_Children : s_Roots.Select(r => r.transform);
+                Transform t = pool.Where(c => c.gameObject.name == name && c.gameObject.activeInHierarchy).ElementAtOrDefault(index);
+                if (t == null) return null;
+                cur = t.gameObject;
+            }
+            return cur;
+        }
+
         // ---- the host's input ----
         public static void TouchDown(float x, float y) { s_TouchEvents.Enqueue(new Touch { phase = TouchPhase.Began, position = new Vector2(x, y) }); }
         public static void TouchMove(float x, float y) { s_TouchEvents.Enqueue(new Touch { phase = TouchPhase.Moved, position = new Vector2(x, y) }); }
@@ -380,7 +401,7 @@ namespace UnityEngine
         // A pointer click as the event system sends it: down, up, click, each to the nearest handler upward.
         public static bool Click(string path)
         {
-            GameObject go = Find(path);
+            GameObject go = Resolve(path);
             if (go == null) { Debug.LogError("click: no active object " + path); return false; }
             PointerEventData e = new PointerEventData();
             Execute<IPointerDownHandler>(go, h => h.OnPointerDown(e));
@@ -404,7 +425,7 @@ namespace UnityEngine
         }
         public static bool SendMessage(string path, string method, string arg = null)
         {
-            GameObject go = Find(path);
+            GameObject go = Resolve(path);
             if (go == null) { Debug.LogError("send: no active object " + path); return false; }
             go.SendMessage(method, arg);
             return true;
@@ -417,7 +438,7 @@ namespace UnityEngine
             if (string.IsNullOrEmpty(path)) { foreach (GameObject r in s_Roots.ToArray()) DumpTree(r.transform, 0, sb); }
             else
             {
-                GameObject go = Find(path);
+                GameObject go = Resolve(path);
                 if (go == null) return "dump: no active object " + path + "\n";
                 DumpTree(go.transform, 0, sb);
             }

@@ -162,8 +162,8 @@ namespace UnityEngine
                 // Rotation matrix R = Ry * Rx * Rz: m12 = -sin x, m02/m22 give y, m10/m11 give z.
                 double qx = x, qy = y, qz = z, qw = w;
                 double m12 = 2 * (qy * qz - qw * qx), m10 = 2 * (qx * qy + qw * qz), m11 = 1 - 2 * (qx * qx + qz * qz);
-                double ex = Math.Atan2(-m12, Math.Sqrt(m10 * m10 + m11 * m11)), ey, ez = 0;
-                if (Math.Abs(m12) < 0.9999999)
+                double cx = Math.Sqrt(m10 * m10 + m11 * m11), ex = Math.Atan2(-m12, cx), ey, ez = 0;
+                if (cx > 5e-4)
                 {
                     ey = Math.Atan2(2 * (qx * qz + qw * qy), 1 - 2 * (qx * qx + qy * qy));
                     ez = Math.Atan2(m10, m11);
@@ -193,7 +193,12 @@ namespace UnityEngine
             if (f.sqrMagnitude == 0f) return identity;
             Vector3 r = Vector3.Cross(upwards, f).normalized;
             if (r.sqrMagnitude == 0f)
-                r = Vector3.Cross(Mathf.Abs(f.x) < 0.9f ? Vector3.right : Vector3.up, f).normalized;
+            {
+                // Up parallel to forward: the shortest turn from +z to forward.
+                Vector3 axis = Vector3.Cross(Vector3.forward, f);
+                if (axis.sqrMagnitude < 1e-12f) return f.z > 0f ? identity : AngleAxis(180f, Vector3.up);
+                return AngleAxis(Mathf.Atan2(axis.magnitude, f.z) * Mathf.Rad2Deg, axis);
+            }
             Vector3 u = Vector3.Cross(f, r);
             // Columns r, u, f of the rotation matrix to a quaternion.
             float m00 = r.x, m01 = u.x, m02 = f.x, m10 = r.y, m11 = u.y, m12 = f.y, m20 = r.z, m21 = u.z, m22 = f.z;

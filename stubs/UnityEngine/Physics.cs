@@ -231,43 +231,40 @@ namespace UnityEngine
             return true;
         }
 
-        // How far a and b overlap (negative: apart) and the contact normal pointing from a to b.
-        static float Overlap(Collider a, Vector3 ca, Collider b, Vector3 cb, out Vector3 n)
+        // How far two shapes overlap (negative: apart) and the contact normal pointing from a to b.
+        // A sphere's extent is its radius on each axis, a box's its half size.
+        static float Overlap(bool sphereA, Vector3 ca, Vector3 ea, bool sphereB, Vector3 cb, Vector3 eb, out Vector3 n)
         {
-            SphereCollider sa = a as SphereCollider, sb = b as SphereCollider;
-            if (sa != null && sb != null)
+            if (sphereA && sphereB)
             {
                 Vector3 d = cb - ca;
                 float dist = d.magnitude;
                 n = dist > 1e-6f ? d / dist : Vector3.right;
-                return sa.WorldRadius + sb.WorldRadius - dist;
+                return ea.x + eb.x - dist;
             }
-            if (sa == null && sb != null) { float o = Overlap(b, cb, a, ca, out n); n = -n; return o; }
-            Vector3 hb = ((BoxCollider)b).WorldHalf;
-            if (sa != null)
+            if (!sphereA && sphereB) { float o = Overlap(true, cb, eb, false, ca, ea, out n); n = -n; return o; }
+            if (sphereA)
             {
-                float r = sa.WorldRadius;
-                Vector3 q = new Vector3(Mathf.Clamp(ca.x, cb.x - hb.x, cb.x + hb.x), Mathf.Clamp(ca.y, cb.y - hb.y, cb.y + hb.y), Mathf.Clamp(ca.z, cb.z - hb.z, cb.z + hb.z));
+                Vector3 q = new Vector3(Mathf.Clamp(ca.x, cb.x - eb.x, cb.x + eb.x), Mathf.Clamp(ca.y, cb.y - eb.y, cb.y + eb.y), Mathf.Clamp(ca.z, cb.z - eb.z, cb.z + eb.z));
                 Vector3 d = q - ca;
                 float dist = d.magnitude;
-                if (dist > 1e-6f) { n = d / dist; return r - dist; }
+                if (dist > 1e-6f) { n = d / dist; return ea.x - dist; }
                 // Centre inside the box: leave through the nearest face.
                 float best = float.PositiveInfinity;
                 n = Vector3.right;
                 for (int i = 0; i < 3; i++)
                 {
-                    float up = cb[i] + hb[i] - ca[i], down = ca[i] - (cb[i] - hb[i]);
+                    float up = cb[i] + eb[i] - ca[i], down = ca[i] - (cb[i] - eb[i]);
                     if (up < best) { best = up; n = Vector3.zero; n[i] = -1f; }
                     if (down < best) { best = down; n = Vector3.zero; n[i] = 1f; }
                 }
-                return r + best;
+                return ea.x + best;
             }
-            Vector3 ha = ((BoxCollider)a).WorldHalf;
             float depth = float.PositiveInfinity;
             n = Vector3.right;
             for (int i = 0; i < 3; i++)
             {
-                float o = ha[i] + hb[i] - Mathf.Abs(cb[i] - ca[i]);
+                float o = ea[i] + eb[i] - Mathf.Abs(cb[i] - ca[i]);
                 if (o < depth) { depth = o; n = Vector3.zero; n[i] = cb[i] >= ca[i] ? 1f : -1f; }
             }
             return depth;
@@ -284,12 +281,16 @@ namespace UnityEngine
                 if (c.enabled && (c is SphereCollider || c is BoxCollider)) cols.Add(c);
             int count = cols.Count;
             Rigidbody[] bodies = new Rigidbody[count];
-            Vector3[] centers = new Vector3[count];
+            Vector3[] centers = new Vector3[count], extents = new Vector3[count];
+            bool[] spheres = new bool[count];
             for (int i = 0; i < count; i++)
             {
-                if (cols[i].m_Id == 0) cols[i].m_Id = ++s_NextId;
-                bodies[i] = cols[i].attachedRigidbody;
-                centers[i] = cols[i].WorldCenter;
+                Collider c = cols[i];
+                if (c.m_Id == 0) c.m_Id = ++s_NextId;
+                bodies[i] = c.attachedRigidbody;
+                centers[i] = c.WorldCenter;
+                spheres[i] = c is SphereCollider;
+                extents[i] = c is SphereCollider s ? Vector3.one * s.WorldRadius : ((BoxCollider)c).WorldHalf;
             }
 
             Dictionary<long, bool> contacts = new Dictionary<long, bool>();
@@ -299,13 +300,16 @@ namespace UnityEngine
                 {
                     Collider a = cols[i], b = cols[j];
                     Rigidbody ra = bodies[i], rb = bodies[j];
-                    if ((ra == null && rb == null) || ra == rb) continue;
+                    if (ReferenceEquals(ra, rb)) continue;
                     bool trigger = a.isTrigger || b.isTrigger;
                     bool dynA = ra != null && !ra.isKinematic, dynB = rb != null && !rb.isKinematic;
                     // As in Unity, solid contacts need a moving (non-kinematic) body.
                     if (!trigger && !dynA && !dynB) continue;
+                    Vector3 ca = centers[i], cb = centers[j], ea = extents[i], eb = extents[j];
+                    if (Mathf.Abs(ca.x - cb.x) >= ea.x + eb.x + Skin || Mathf.Abs(ca.y - cb.y) >= ea.y + eb.y + Skin
+                        || Mathf.Abs(ca.z - cb.z) >= ea.z + eb.z + Skin) continue;
                     Vector3 n;
-                    float depth = Overlap(a, centers[i], b, centers[j], out n);
+                    float depth = Overlap(spheres[i], ca, ea, spheres[j], cb, eb, out n);
                     if (depth <= -Skin) continue;
 
                     long key = ((long)Math.Min(a.m_Id, b.m_Id) << 32) | (uint)Math.Max(a.m_Id, b.m_Id);
@@ -347,7 +351,7 @@ namespace UnityEngine
         static void Move(Rigidbody body, Vector3 delta, Rigidbody[] bodies, Vector3[] centers)
         {
             body.transform.position += delta;
-            for (int k = 0; k < bodies.Length; k++) if (bodies[k] == body) centers[k] += delta;
+            for (int k = 0; k < bodies.Length; k++) if (ReferenceEquals(bodies[k], body)) centers[k] += delta;
         }
 
         // The message goes to the collider's object and, when it is elsewhere, to its body's object.
