@@ -18,20 +18,11 @@ public class FeatureTests : IDisposable
     static Data_Player Me { get { return Play.Player; } }
     string m_Dir;
 
-    // Continues a saved game: player fields as JSON members (they override the defaults here), a
-    // waiting ball of power `wait`, and balls "power,x,z" on the table.
+    // Continues a saved game (Play.WriteSave) with the target power 6.
     Play Continue(string player, int wait, string[] balls, int seed = 1)
     {
         m_Dir = Path.Combine(Path.GetTempPath(), "game-feat-" + Guid.NewGuid().ToString("N"));
-        Directory.CreateDirectory(m_Dir);
-        StringBuilder sb = new StringBuilder("{\"m_Ver\":\"1.0.0\",\"m_bGameRun\":true,\"m_nMinPower\":1,\"m_nMaxPower\":6,\"m_Shot\":10,\"m_Skin\":[]" + player + "}\n");
-        sb.Append("{\"BallState\":0,\"Step\":" + wait + "}\n");
-        foreach (string b in balls)
-        {
-            float[] p = b.Split(',').Select(float.Parse).ToArray();
-            sb.Append("{\"BallState\":1,\"Step\":" + p[0] + ",\"PosX\":" + (int)(p[1] * 100) + ",\"PosY\":" + (int)(p[2] * 100) + "}\n");
-        }
-        File.WriteAllText(Path.Combine(m_Dir, "user"), sb.ToString());
+        Play.WriteSave(m_Dir, player, wait, balls, 6);
         return new Play(m_Dir, seed);
     }
     static string[] B(params string[] balls) { return balls; }

@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Text;
 using UnityEngine;
 using Xunit;
 
@@ -57,6 +58,21 @@ public sealed class Play : IDisposable
         Host.TouchMove(540 + dx, 1000);
         Host.TouchUp();
         Host.Run(0.1f);
+    }
+
+    // Writes a player's saved game to dir: player fields as JSON members (they override the defaults
+    // here), a waiting ball of power `wait`, and balls "power,x,z[,type]" on the table.
+    public static void WriteSave(string dir, string player, int wait, string[] balls, int maxPower)
+    {
+        Directory.CreateDirectory(dir);
+        StringBuilder sb = new StringBuilder("{\"m_Ver\":\"1.0.0\",\"m_bGameRun\":true,\"m_nMinPower\":1,\"m_nMaxPower\":" + maxPower + ",\"m_Lv\":1,\"m_Shot\":10,\"m_Skin\":[]" + player + "}\n");
+        sb.Append("{\"BallState\":0,\"Step\":" + wait + "}\n");
+        foreach (string b in balls)
+        {
+            string[] p = b.Split(',');
+            sb.Append("{\"BallState\":1,\"Step\":" + p[0] + ",\"PosX\":" + (int)(float.Parse(p[1]) * 100) + ",\"PosY\":" + (int)(float.Parse(p[2]) * 100) + ",\"BallType\":" + (p.Length > 3 ? p[3] : "0") + "}\n");
+        }
+        File.WriteAllText(Path.Combine(dir, "user"), sb.ToString());
     }
 
     public void Dispose()

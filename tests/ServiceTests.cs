@@ -38,19 +38,11 @@ public class ServiceTests : IDisposable
         foreach (string dir in m_Dirs) try { Directory.Delete(dir, true); } catch (IOException) { }
     }
 
-    // Continues a saved game: player fields as JSON members, a waiting ball of power `wait`, balls
-    // "power,x,z[,type]" on the table; `prefs` runs with PlayerPrefs in that folder before the start.
+    // Continues a saved game (Play.WriteSave) with the target power 30; `prefs` runs with PlayerPrefs
+    // in that folder before the start.
     Play Continue(string player, int wait, string[] balls, Action prefs = null, int seed = 1)
     {
-        Directory.CreateDirectory(NewDir());
-        StringBuilder sb = new StringBuilder("{\"m_Ver\":\"1.0.0\",\"m_bGameRun\":true,\"m_nMinPower\":1,\"m_nMaxPower\":30,\"m_Lv\":1,\"m_Shot\":10,\"m_Skin\":[]" + player + "}\n");
-        sb.Append("{\"BallState\":0,\"Step\":" + wait + "}\n");
-        foreach (string b in balls)
-        {
-            string[] p = b.Split(',');
-            sb.Append("{\"BallState\":1,\"Step\":" + p[0] + ",\"PosX\":" + (int)(float.Parse(p[1]) * 100) + ",\"PosY\":" + (int)(float.Parse(p[2]) * 100) + ",\"BallType\":" + (p.Length > 3 ? p[3] : "0") + "}\n");
-        }
-        File.WriteAllText(Path.Combine(m_Dir, "user"), sb.ToString());
+        Play.WriteSave(NewDir(), player, wait, balls, 30);
         if (prefs != null) { Host.PersistentDataPath = m_Dir; prefs(); }
         return new Play(m_Dir, seed);
     }

@@ -202,12 +202,13 @@ namespace UnityEngine
                 s_InFixed = false;
             }
             Broadcast("Update");
-            foreach (Component c in ActiveComponents()) if (!c.m_Destroyed) c.EngineUpdate();
-            foreach (Component c in ActiveComponents())
+            List<Component> active = ActiveComponents();
+            foreach (Component c in active) if (!c.m_Destroyed) c.EngineUpdate();
+            foreach (Component c in active)
                 if (c is MonoBehaviour mb && !mb.m_Destroyed) RunInvokes(mb);
-            foreach (Component c in ActiveComponents())
+            foreach (Component c in active)
                 if (c is MonoBehaviour mb) foreach (Coroutine co in mb.m_Coroutines.ToArray()) if (Ready(co)) Step(co);
-            foreach (Component c in ActiveComponents())
+            foreach (Component c in active)
                 if (c is MonoBehaviour mb) foreach (Coroutine co in mb.m_Coroutines.ToArray()) if (co.m_EndOfFrame && !co.m_Done) Step(co);
             RunDestroys();
         }
@@ -298,7 +299,7 @@ namespace UnityEngine
                 {
                     AssemblyName an = AssemblyName.GetAssemblyName(dll);
                     if (AppDomain.CurrentDomain.GetAssemblies().Any(a => a.GetName().Name == an.Name)) continue;
-                    Assembly asm = Assembly.Load(an);
+                    Assembly.Load(an);
                 }
                 catch (Exception) { }
             }
