@@ -9,6 +9,7 @@ using Xunit;
 
 // Jobs 6-10 and 13 (bomb, random ball, tasks, skin shop, scene panel, settings), then Manager_Task's
 // conditions and the harmless mistakes, on boards set up as a player's saved game.
+[Collection("Game")]
 public class FeatureTests : IDisposable
 {
     const string M = Play.UI + "UI_Main(Clone)/";

@@ -8,6 +8,7 @@ using Xunit;
 
 // Jobs 2-5, 14 and 16 (aim and shoot, merge, level up, out of shots, save and continue, screen fit),
 // then the rules they rest on: Data_Player, Manager_Math, AddRedPackageNum and Manager_Local.
+[Collection("Game")]
 public class GameplayTests : IDisposable
 {
     const string M = Play.UI + "UI_Main(Clone)/";

@@ -9,6 +9,13 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
+// All test classes share one collection, whose fixture stops the config server after the last test.
+[CollectionDefinition("Game")]
+public class GameCollection : ICollectionFixture<GameCollection>, IDisposable
+{
+    public void Dispose() { Play.StopConfigServer(); }
+}
+
 // One run of the main scene as the player loads it: a fresh persistent data folder (or a given
 // one), seeded randomness, and the config server stand-in behind http_proxy.
 public sealed class Play : IDisposable
@@ -81,6 +88,13 @@ public sealed class Play : IDisposable
         if (m_OwnDir) try { Directory.Delete(SaveDir, true); } catch (IOException) { }
     }
 
+    public static void StopConfigServer()
+    {
+        if (s_Server == null) return;
+        try { s_Server.Kill(); } catch (InvalidOperationException) { }
+        s_Server = null;
+    }
+
     static void StartConfigServer()
     {
         if (s_Server != null) return;
@@ -95,7 +109,6 @@ public sealed class Play : IDisposable
         s_Server.ErrorDataReceived += (s, e) => { };
         s_Server.BeginOutputReadLine();
         s_Server.BeginErrorReadLine();
-        AppDomain.CurrentDomain.ProcessExit += (s, e) => { try { s_Server.Kill(); } catch (Exception) { } };
         Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:" + port);
         for (int i = 0; i < 50; i++)
         {

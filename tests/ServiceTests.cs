@@ -14,6 +14,7 @@ using Xunit;
 // Jobs 11, 12, 15, 17-22 (red packet, wallet, remote config, sounds, phone side, numbers, scene
 // decorations, layout behaviours, debug parts), then Format_Num, the config JSON, the packet round
 // and TestUI's input, on boards set up as a player's saved game.
+[Collection("Game")]
 public class ServiceTests : IDisposable
 {
     const string M = Play.UI + "UI_Main(Clone)/";
