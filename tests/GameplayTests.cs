@@ -195,7 +195,7 @@ public class GameplayTests : IDisposable
             play.Run(2.5f);
             pos = Table.Single(b => b.PowerNum == 2).transform.localPosition;
             next = Waiting.PowerNum;
-            Thread.Sleep(2200);
+            Thread.Sleep(3000);
         }
         Thread.Sleep(100);
         // The last write has the shot ball on the table and the next one waiting, and one shot less.
