@@ -78,7 +78,8 @@ public class GameplayTests : IDisposable
 
             ball = Waiting;
             float aim = Aim;
-            Vector3 p = Manager_Touch._Instance.UICamera.WorldToScreenPoint(play.Find(M + "lock_Down/btn_Bomb/Touch").transform.position);
+            // Where the player sees the bomb button: the bottom bar sits at the shooter's pixel.
+            Vector3 p = Manager_Touch._Instance.WolrdCamera.WorldToScreenPoint(Game.Root_Born.position) + play.Find(M + "lock_Down/btn_Bomb").transform.localPosition;
             Host.TouchDown(p.x, p.y);
             Host.TouchMove(p.x + 300, p.y);
             Host.TouchUp();
