@@ -1,4 +1,4 @@
-// The player: does Unity's part for the game. Loads the main scene on a 1080 x 1920 screen, runs the
+// The player: does Unity's part for the game. Loads the main scene on a SCREEN_SIZE screen, runs the
 // loop paced in real time (60 frames a second) and executes commands read from stdin between frames.
 using System;
 using System.Collections.Concurrent;
@@ -26,7 +26,8 @@ static class Program
             s_Commands.Add("quit");
         }) { IsBackground = true }.Start();
 
-        Host.SetScreen(1080, 1920);
+        string[] size = (Environment.GetEnvironmentVariable("SCREEN_SIZE") ?? "1080x1920").Split('x');
+        Host.SetScreen(int.Parse(size[0]), int.Parse(size[1]));
         Host.LoadScene("Main");
         Stopwatch clock = Stopwatch.StartNew();
         for (long frame = 1; !s_Quit && !Host.QuitRequested; frame++)
