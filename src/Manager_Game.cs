@@ -259,6 +259,7 @@ public class Manager_Game : MonoBehaviour
             Manager_Task._Instance.CreateNewTask();
             //开始获取场景
             Manager_Scene._Instance.ChangePlaneTex(MePlayer.m_UseSceneID);
+            ChangeSkin(MePlayer.m_UseTableSkin);
         }
 
         Manager_Adapter._Instance.bcheck = true;

@@ -34,7 +34,7 @@ public class UI_GetPacke : UI_Base
     public void OpenUI()
     {
         Init();
-        m_LastCash.text = "再赚" + (100 - Math.Round(Manager_Game._Instance.RedPackageNum, 2)) + "即可提现";
+        m_LastCash.text = "再赚" + Math.Round(100 - Manager_Game._Instance.RedPackageNum, 2) + "即可提现";
 
         PlayerPrefs.SetFloat("RedPackageNum", Manager_Game._Instance.RedPackageNum);
 

@@ -111,7 +111,7 @@ public class UI_Main : UI_Base
             return;
         m_DestObj = transform.Find("lock_Up/Back/DestBall").gameObject;
         m_PackageNum = transform.Find("btn_redPackage/PackageNum").gameObject.GetComponent<Text>();
-        m_PackageNum.text = Manager_Game._Instance.RedPackageNum.ToString();
+        m_PackageNum.text = Math.Round(Manager_Game._Instance.RedPackageNum, 2).ToString();
         m_LvUpAnima = m_DestObj.GetComponent<Ball_LvUP>();
         m_BallRender = transform.Find("lock_Up/Back/DestBall/BallPic").GetComponent<MeshRenderer>();
         m_BallLVText = transform.Find("lock_Up/Back/DestBall/Num").GetComponent<Format_Num>();

@@ -56,11 +56,11 @@ public class UI_RedPacke : UI_Base
         if (m_BackObj != null)
         {
 
-            RedPackageNum.text = Manager_Game._Instance.RedPackageNum.ToString();
+            RedPackageNum.text = System.Math.Round(Manager_Game._Instance.RedPackageNum, 2).ToString();
             return;
         }
         RedPackageNum = transform.Find("Back/Back2/RedPackageNum").GetComponent<Text>();
-        RedPackageNum.text = Manager_Game._Instance.RedPackageNum.ToString();
+        RedPackageNum.text = System.Math.Round(Manager_Game._Instance.RedPackageNum, 2).ToString();
 
         m_BackObj = this.transform.Find("Back").gameObject;
         m_insufficient = this.transform.Find("Back/insufficient").GetComponent<Image>();

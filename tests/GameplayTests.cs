@@ -187,7 +187,8 @@ public class GameplayTests : IDisposable
         saved.m_Lv = 3;
         saved.m_CurScore = 42;
         saved.m_UseBallSkin = 3;
-        saved.m_Skin = new[] { new Data_SkinSaveData { ID = 3, bLock = false, Cnt = 1 } };
+        saved.m_UseTableSkin = 102;
+        saved.m_Skin = new[] { new Data_SkinSaveData { ID = 3, bLock = false, Cnt = 1 }, new Data_SkinSaveData { ID = 102, bLock = false } };
         Vector3 pos;
         int next;
         using (Play play = Continue(saved, W(2), B(5, -0.8f, 2f)))
@@ -211,6 +212,7 @@ public class GameplayTests : IDisposable
             Assert.Equal(new[] { 3, 42, 1234, 9 }, new[] { Me.m_Lv, Me.m_CurScore, Me.m_Gold, Me.m_Shot });
             Assert.Equal(3, Me.m_UseBallSkin);
             Assert.False(Me.GetSkin(3).bLock);
+            Assert.Equal("102", GameObject.Find("SceneRoot/Table/TableSkin").GetComponent<MeshRenderer>().material.mainTexture.name);
             Assert.Equal(next, Waiting.PowerNum);
             Ctr_Ball shot = Table.Single(b => b.PowerNum == 2);
             Assert.Equal(pos.x, shot.transform.localPosition.x, 0.1);

@@ -122,6 +122,7 @@ public class ServiceTests : IDisposable
             float add = Manager_Game._Instance.AddPackageNum;
             Assert.InRange(add, 0.01f, 1.5f);
             Assert.Equal(add + "元", Text(Cash + "GetCash"));
+            Assert.Equal("再赚31.85即可提现", Text(Cash + "lastCash"));
             Assert.Equal(Math.Round(66.66f + add, 2).ToString(), Text(M + "btn_redPackage/PackageNum"));
         }
         // At the cap the reward shows UI_PackgeMax instead, and its button closes it.
@@ -140,11 +141,12 @@ public class ServiceTests : IDisposable
     [Fact]
     public void WalletShowsTheBalanceSelectsAmountsAndShowsItsNotices()
     {
-        using (Play play = Continue("", 2, B(), () => PlayerPrefs.SetFloat("RedPackageNum", 66.66f)))
+        // A balance of 66.66 + 1.11 is 67.770004 as a float.
+        using (Play play = Continue("", 2, B(), () => PlayerPrefs.SetFloat("RedPackageNum", 66.66f + 1.11f)))
         {
-            Assert.Equal("66.66", Text(M + "btn_redPackage/PackageNum"));
+            Assert.Equal("67.77", Text(M + "btn_redPackage/PackageNum"));
             play.Click(M + "btn_redPackage");
-            Assert.Equal("66.66", Text(Wallet + "Back2/RedPackageNum"));
+            Assert.Equal("67.77", Text(Wallet + "Back2/RedPackageNum"));
             foreach (int n in new[] { 200, 500, 100, 300 })
             {
                 play.Click(Wallet + "btn_" + n);
