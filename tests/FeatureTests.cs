@@ -225,7 +225,7 @@ public class FeatureTests : IDisposable
     // Manager_Task: the task offered as CreateNewTask's draws fall (a colour task with colour level
     // `col`) is accepted, then fed: "cL*n" n merges of colour level L, "f*n" flash-ball merges,
     // "m*n" merges of equal balls on the board (CombineBall), "s*n" shots, "t*n" seconds,
-    // "p" the next target unlocked, "d" declined from the task bar.
+    // "p" the next target unlocked, "d" declined from the task bar, "nI" task I offered and accepted.
     [Theory]
     [InlineData(1, 0, "c1*9", "running")]
     [InlineData(1, 0, "c1*10", "won")]
@@ -241,24 +241,29 @@ public class FeatureTests : IDisposable
     [InlineData(6, 2, "c2*4", "won")]
     [InlineData(8, 0, "c1*5 f*2", "running")]
     [InlineData(8, 0, "f*3", "won")]
-    [InlineData(9, 0, "f*1 s*15", "cleared")]
+    [InlineData(2, 0, "d n1 m*1", "running")]
     public void TaskConditionsEndTheTaskAsItsTextSays(int id, int col, string steps, string end)
     {
         using (Play play = Continue(",\"m_Shot\":30", 1, B("1,-1,0", "1,-1,0.7", "2,1,0", "2,1,0.7", "3,-1,1.6", "3,-1,2.3", "4,1,1.6", "4,1,2.3", "1,0,1.2", "1,0,1.9")))
         {
             Manager_Task tasks = Manager_Task._Instance;
             Manager_Game game = Manager_Game._Instance;
-            for (int s = 0; ; s++)
+            string desc = null;
+            Action<int> offer = task =>
             {
-                UnityEngine.Random.InitState(s);
-                if (UnityEngine.Random.Range(1, 10) >= 6 && UnityEngine.Random.Range(1, 10) == id
-                    && (col == 0 || UnityEngine.Random.Range(game.m_nMinPower, game.m_nMaxPower - 1) == col)) { UnityEngine.Random.InitState(s); break; }
-            }
-            Assert.True(tasks.CreateNewTask());
-            string desc = play.Get<Text>(Task + "Offer/Desc").text;
+                for (int s = 0; ; s++)
+                {
+                    UnityEngine.Random.InitState(s);
+                    if (UnityEngine.Random.Range(1, 10) >= 6 && UnityEngine.Random.Range(1, 10) == task
+                        && (col == 0 || UnityEngine.Random.Range(game.m_nMinPower, game.m_nMaxPower - 1) == col)) { UnityEngine.Random.InitState(s); break; }
+                }
+                Assert.True(tasks.CreateNewTask());
+                desc = play.Get<Text>(Task + "Offer/Desc").text;
+                play.Click(Task + "Offer/Btn_OK");
+                play.Run(0.6f);
+            };
+            offer(id);
             if (col > 0) Assert.Equal("合成4次红色球", desc);
-            play.Click(Task + "Offer/Btn_OK");
-            play.Run(0.6f);
             foreach (string step in steps.Split(' '))
             {
                 int n = step.Length > 2 ? int.Parse(step.Substring(step.IndexOf('*') + 1)) : 1;
@@ -273,6 +278,7 @@ public class FeatureTests : IDisposable
                         case 'p': game.SetNextStepData(); break;
                     }
                 if (step[0] == 'd') { play.Click(M + "Collect/btn_collect"); play.Click(Task + "Offer/Btn_Close"); }
+                if (step[0] == 'n') offer(step[1] - '0');
             }
             play.Run(0.6f);
             Assert.Equal(end == "running", Shown(M + "Collect"));

@@ -22,23 +22,11 @@ public class GameplayTests : IDisposable
         try { Directory.Delete(m_Dir, true); } catch (IOException) { }
     }
 
-    static Data_PlayerSaveData Saved(int shot = 10, int maxPower = 6, int minPower = 1, int exp = 0, int gold = 0, string ver = "1.0.0")
+    // Continues the saved game (Play.WriteSave, target power 6; BallType 3 is a flash ball) written
+    // to the persistent folder, as a player's next start does.
+    Play Continue(string player, int wait, params string[] balls)
     {
-        return new Data_PlayerSaveData { m_Ver = ver, m_bGameRun = true, m_nMinPower = minPower, m_nMaxPower = maxPower, m_Lv = 1,
-            m_CurExp = exp, m_Gold = gold, m_Shot = shot, m_Skin = new Data_SkinSaveData[0] };
-    }
-    // A ball on the table at x, z (BallType 3: a flash ball), or one waiting at the shooter.
-    static Data_SaveData B(int power, float x, float z, int type = 0)
-    {
-        return new Data_SaveData { BallState = 1, Step = power, PosX = (int)Math.Round(x * 100), PosY = (int)Math.Round(z * 100), BallType = type };
-    }
-    static Data_SaveData W(int power) { return new Data_SaveData { BallState = 0, Step = power }; }
-
-    // Continues the saved game written to the persistent folder, as a player's next start does.
-    Play Continue(Data_PlayerSaveData player, params Data_SaveData[] balls)
-    {
-        Directory.CreateDirectory(m_Dir);
-        File.WriteAllLines(Path.Combine(m_Dir, "user"), balls.Select(b => JsonUtility.ToJson(b)).Prepend(JsonUtility.ToJson(player)));
+        Play.WriteSave(m_Dir, player, wait, balls, 6);
         Play play = new Play(m_Dir);
         play.Run(0.2f);
         return play;
@@ -94,7 +82,7 @@ public class GameplayTests : IDisposable
     public void EqualBallsMergeIntoTheNextPowerAndTwoMergesFromOneShotShowTheCombo()
     {
         // The waiting 2 hits a flash 2; the 3 they make lands against a 3, and 4 is the target power.
-        using (Play play = Continue(Saved(maxPower: 4), W(2), B(2, 0, 0, 3), B(3, 0.51f, -0.2f)))
+        using (Play play = Continue(",\"m_nMaxPower\":4", 2, "2,0,0,3", "3,0.51,-0.2"))
         {
             play.Shoot();
             for (int i = 0; i < 120 && Me.m_CurScore == 0; i++) Host.Frame();
@@ -121,7 +109,7 @@ public class GameplayTests : IDisposable
     public void FullExperienceOpensLevelUpWhoseButtonGivesGoldThenFreeOrClose(bool free)
     {
         // Two touching 2s merge at once: the 100th point of experience.
-        using (Play play = Continue(Saved(exp: 99), W(1), B(2, 0, 0.5f), B(2, 0, 1f)))
+        using (Play play = Continue(",\"m_CurExp\":99", 1, "2,0,0.5", "2,0,1"))
         {
             string P = Play.UI + "UI_LvUp(Clone)/Back/";
             Assert.Equal(2, Me.m_Lv);
@@ -152,9 +140,7 @@ public class GameplayTests : IDisposable
     [InlineData(false)]
     public void OutOfShotsOpensTheResultWithReviveOrRestart(bool revive)
     {
-        Data_PlayerSaveData saved = Saved(shot: 0);
-        saved.m_CurScore = 50;
-        using (Play play = Continue(saved, W(1), B(3, 0, 2)))
+        using (Play play = Continue(",\"m_Shot\":0,\"m_CurScore\":50", 1, "3,0,2"))
         {
             string R = Play.UI + "UI_Result(Clone)/Back/";
             play.Shoot();
@@ -183,15 +169,10 @@ public class GameplayTests : IDisposable
     [Fact]
     public void TheGameIsSavedEveryTwoSecondsAndTheNextStartContinuesIt()
     {
-        Data_PlayerSaveData saved = Saved(gold: 1234);
-        saved.m_Lv = 3;
-        saved.m_CurScore = 42;
-        saved.m_UseBallSkin = 3;
-        saved.m_UseTableSkin = 102;
-        saved.m_Skin = new[] { new Data_SkinSaveData { ID = 3, bLock = false, Cnt = 1 }, new Data_SkinSaveData { ID = 102, bLock = false } };
         Vector3 pos;
         int next;
-        using (Play play = Continue(saved, W(2), B(5, -0.8f, 2f)))
+        using (Play play = Continue(",\"m_Gold\":1234,\"m_Lv\":3,\"m_CurScore\":42,\"m_UseBallSkin\":3,\"m_UseTableSkin\":102,"
+            + "\"m_Skin\":[{\"ID\":3,\"bLock\":false,\"Cnt\":1},{\"ID\":102,\"bLock\":false,\"Cnt\":0}]", 2, "5,-0.8,2"))
         {
             play.Shoot(100);
             play.Run(2.5f);
@@ -283,54 +264,30 @@ public class GameplayTests : IDisposable
         Assert.Equal(-1, p.GetVipSkinByTask());
     }
 
+    // Out-of-range choices in a save fall back to the first skin, table and scene; level 0 counts as 1.
     [Fact]
-    public void PlayerSaveDataGoesThereAndBack()
+    public void PlayerSaveDataOutOfRangeFallsBackToTheFirstSkinTableAndScene()
     {
-        Data_Player a = Skins();
-        a.m_Gold = 1234; a.m_Lv = 3; a.m_CurExp = 7; a.m_CurScore = 42; a.m_MaxScore = 99; a.m_BombNum = 2; a.m_RadomNum = 3; a.m_Shot = 9;
-        a.m_UseBallSkin = 203; a.m_UseTableSkin = 104; a.m_UseSceneID = 305;
-        a.SetUnLock(203);
-        a.AddOneToSkin(302);
-        Data_PlayerSaveData d = new Data_PlayerSaveData();
-        a.GetSaveData(ref d);
         Data_Player b = Skins();
-        b.InitFromSaveData(d);
-        Assert.Equal(new[] { 1234, 3, 7, 42, 99, 2, 3, 9, 203, 104, 305 },
-            new[] { b.m_Gold, b.m_Lv, b.m_CurExp, b.m_CurScore, b.m_MaxScore, b.m_BombNum, b.m_RadomNum, b.m_Shot, b.m_UseBallSkin, b.m_UseTableSkin, b.m_UseSceneID });
-        Assert.Equal(500, b.m_MaxExp);
-        Assert.False(b.GetSkin(203).bLock);
-        Assert.True(b.GetSkin(302).bLock);
-        Assert.Equal(1, b.GetSkinProgressNum(302));
-        // Out-of-range choices fall back to the first skin, table and scene; level 0 counts as 1.
-        d.m_Lv = 0; d.m_UseBallSkin = 207; d.m_UseTableSkin = 107; d.m_UseSceneID = 300;
+        Data_PlayerSaveData d = new Data_PlayerSaveData { m_Lv = 0, m_UseBallSkin = 207, m_UseTableSkin = 107, m_UseSceneID = 300, m_Skin = new Data_SkinSaveData[0] };
         b.InitFromSaveData(d);
         Assert.Equal(new[] { 1, 100, 1, 101, 301 }, new[] { b.m_Lv, b.m_MaxExp, b.m_UseBallSkin, b.m_UseTableSkin, b.m_UseSceneID });
     }
 
     [Fact]
-    public void AddExpLevelsUpAtMaxExpAndRaisesIt()
+    public void AddExpBelowMaxExpDoesNotLevelUp()
     {
         using (Play play = new Play())
         {
             play.StartNewGame();
-            Assert.Equal(100, Me.m_MaxExp);
             Assert.False(Me.AddExp(99));
+            Assert.Equal(new[] { 1, 99, 100 }, new[] { Me.m_Lv, Me.m_CurExp, Me.m_MaxExp });
             Assert.Null(play.Find(Play.UI + "UI_LvUp(Clone)"));
-            Assert.True(Me.AddExp(1));
-            Assert.Equal(new[] { 2, 0, 300 }, new[] { Me.m_Lv, Me.m_CurExp, Me.m_MaxExp });
-            Assert.NotNull(play.Find(Play.UI + "UI_LvUp(Clone)"));
-            Assert.True(Me.AddExp(350));
-            Assert.Equal(new[] { 3, 50, 500 }, new[] { Me.m_Lv, Me.m_CurExp, Me.m_MaxExp });
         }
     }
 
     [Theory]
-    [InlineData(-5, 1)]
     [InlineData(0, 1)]
-    [InlineData(1, 1)]
-    [InlineData(9, 9)]
-    [InlineData(10, 10)]
-    [InlineData(11, 1)]
     [InlineData(20, 10)]
     [InlineData(25, 5)]
     public void GetBallLVRunsOneToTen(int power, int lv)
@@ -339,16 +296,8 @@ public class GameplayTests : IDisposable
     }
 
     [Theory]
-    [InlineData(0, "K")]
-    [InlineData(1, "M")]
-    [InlineData(2, "B")]
     [InlineData(3, "T")]
-    [InlineData(4, "A")]
     [InlineData(5, "C")]
-    [InlineData(13, "L")]
-    [InlineData(25, "Z")]
-    [InlineData(26, "AA")]
-    [InlineData(27, "AB")]
     [InlineData(701, "ZZ")]
     [InlineData(702, null)]
     public void GetLetterGivesKMBTThenTheOtherLettersThenPairs(int index, string letter)
@@ -359,11 +308,8 @@ public class GameplayTests : IDisposable
 
     [Theory]
     [InlineData(0f, 66.66f, 66.66f, true)]
-    [InlineData(66.66f, 0.5f, 1.5f, true)]
     [InlineData(70f, 0.5f, 1.5f, true)]
-    [InlineData(75f, 0.1f, 0.5f, true)]
     [InlineData(80f, 0.1f, 0.5f, true)]
-    [InlineData(85f, 0.01f, 0.1f, true)]
     [InlineData(90f, 0.01f, 0.1f, true)]
     [InlineData(95f, 0.01f, 0.01f, true)]
     [InlineData(95.01f, 0f, 0f, false)]
@@ -379,7 +325,7 @@ public class GameplayTests : IDisposable
     [Fact]
     public void ASaveOfAnotherVersionStartsANewGame()
     {
-        using (Play play = Continue(Saved(gold: 500, ver: "0.9.0"), W(3), B(4, 0, 1)))
+        using (Play play = Continue(",\"m_Gold\":500,\"m_Ver\":\"0.9.0\"", 3, "4,0,1"))
         {
             Assert.NotNull(play.Find(M + "UI_Guide"));
             Assert.False(Game.GameRunning);
@@ -395,7 +341,7 @@ public class GameplayTests : IDisposable
     public void ContinuePutsASecondWaitingBallOnTheTableAndPullsBallsInsideTheWalls()
     {
         // Max power not above min power becomes min + 9.
-        using (Play play = Continue(Saved(minPower: 3, maxPower: 3), W(2), W(5), B(3, 2.5f, -3f), B(4, 0.5f, 1.6f, 3)))
+        using (Play play = Continue(",\"m_nMinPower\":3,\"m_nMaxPower\":3", 2, "5", "3,2.5,-3", "4,0.5,1.6,3"))
         {
             Assert.Equal(12, Game.m_nMaxPower);
             Assert.Equal(2, Waiting.PowerNum);

@@ -67,8 +67,19 @@ public sealed class Play : IDisposable
         Host.Run(0.1f);
     }
 
+    // Closes the settings panel, then shoots a random ball, which merges with a ball on the table.
+    public void CloseSettingsAndShootARandomBall()
+    {
+        Click(UI + "UI_System(Clone)/Back/Btn_Close");
+        Run(2f);
+        Click(UI + "UI_Main(Clone)/lock_Down/btn_Random");
+        Shoot();
+        Run(2f);
+    }
+
     // Writes a player's saved game to dir: player fields as JSON members (they override the defaults
-    // here), a waiting ball of power `wait`, and balls "power,x,z[,type]" on the table.
+    // here), a waiting ball of power `wait`, and balls "power,x,z[,type]" on the table ("power"
+    // alone: one more waiting ball).
     public static void WriteSave(string dir, string player, int wait, string[] balls, int maxPower)
     {
         Directory.CreateDirectory(dir);
@@ -77,7 +88,8 @@ public sealed class Play : IDisposable
         foreach (string b in balls)
         {
             string[] p = b.Split(',');
-            sb.Append("{\"BallState\":1,\"Step\":" + p[0] + ",\"PosX\":" + (int)(float.Parse(p[1]) * 100) + ",\"PosY\":" + (int)(float.Parse(p[2]) * 100) + ",\"BallType\":" + (p.Length > 3 ? p[3] : "0") + "}\n");
+            if (p.Length == 1) sb.Append("{\"BallState\":0,\"Step\":" + p[0] + "}\n");
+            else sb.Append("{\"BallState\":1,\"Step\":" + p[0] + ",\"PosX\":" + (int)Math.Round(float.Parse(p[1]) * 100) + ",\"PosY\":" + (int)Math.Round(float.Parse(p[2]) * 100) + ",\"BallType\":" + (p.Length > 3 ? p[3] : "0") + "}\n");
         }
         File.WriteAllText(Path.Combine(dir, "user"), sb.ToString());
     }
@@ -95,13 +107,20 @@ public sealed class Play : IDisposable
         s_Server = null;
     }
 
-    static void StartConfigServer()
+    // A port on this machine that nothing listens on.
+    public static int FreePort()
     {
-        if (s_Server != null) return;
         TcpListener l = new TcpListener(IPAddress.Loopback, 0);
         l.Start();
         int port = ((IPEndPoint)l.LocalEndpoint).Port;
         l.Stop();
+        return port;
+    }
+
+    static void StartConfigServer()
+    {
+        if (s_Server != null) return;
+        int port = FreePort();
         string root = AppContext.BaseDirectory;
         while (!File.Exists(Path.Combine(root, "stubs", "config_server.py"))) root = Path.GetDirectoryName(root);
         s_Server = Process.Start(new ProcessStartInfo("python3", "stubs/config_server.py " + port) { WorkingDirectory = root, RedirectStandardOutput = true, RedirectStandardError = true });

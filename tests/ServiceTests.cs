@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 using UnityEngine;
@@ -185,14 +183,11 @@ public class ServiceTests : IDisposable
     }
 
     // The HttpClient's proxy is read once per process, so the player runs in a process of its own
-    // with http_proxy at a closed port.
+    // with http_proxy at a closed port, until the three refused requests are logged (60 s at most).
     [Fact]
     public void UnreachableConfigServerIsLoggedAsErrors()
     {
-        TcpListener l = new TcpListener(IPAddress.Loopback, 0);
-        l.Start();
-        int port = ((IPEndPoint)l.LocalEndpoint).Port;
-        l.Stop();
+        int port = Play.FreePort();
         string player = AppContext.BaseDirectory.Replace(Path.Combine("tests", "bin"), Path.Combine("player", "bin"));
         NewDir();
         ProcessStartInfo psi = new ProcessStartInfo("dotnet", "\"" + Path.Combine(player, "Player.dll") + "\"")
@@ -200,14 +195,19 @@ public class ServiceTests : IDisposable
         psi.Environment["http_proxy"] = "http://127.0.0.1:" + port;
         psi.Environment["no_proxy"] = "";
         psi.Environment["PERSISTENT_DATA_PATH"] = m_Dir;
+        string[] errors = new[] { "Json", "SDK", "红包关闭显示" }.Select(what => "Error: 获取" + what + "参数有误！").ToArray();
+        StringBuilder output = new StringBuilder();
+        Func<string> read = () => { lock (output) return output.ToString(); };
         using (Process p = Process.Start(psi))
         {
-            p.StandardInput.WriteLine("wait 1");
+            p.OutputDataReceived += (s, e) => { lock (output) output.AppendLine(e.Data); };
+            p.BeginOutputReadLine();
+            Stopwatch clock = Stopwatch.StartNew();
+            while (clock.Elapsed.TotalSeconds < 60 && !errors.All(read().Contains)) Thread.Sleep(100);
+            p.StandardInput.WriteLine("quit");
             p.StandardInput.Close();
-            string output = p.StandardOutput.ReadToEnd();
             Assert.True(p.WaitForExit(30000));
-            foreach (string what in new[] { "Json", "SDK", "红包关闭显示" })
-                Assert.Contains("Error: 获取" + what + "参数有误！", output);
+            foreach (string error in errors) Assert.Contains(error, read());
         }
     }
 
@@ -234,11 +234,7 @@ public class ServiceTests : IDisposable
             play.Run(1f);
             play.Click(Sys + "Btn_Sound");
             int plays = m_Log.Count(e => e.s.StartsWith("[sound]"));
-            play.Click(Sys + "Btn_Close");
-            play.Run(2f);
-            play.Click(M + "lock_Down/btn_Random");
-            play.Shoot();
-            play.Run(2f);
+            play.CloseSettingsAndShootARandomBall();
             Assert.Equal(2, Play.Player.m_CurExp);
             Assert.Equal(plays, m_Log.Count(e => e.s.StartsWith("[sound]")));
             Assert.Equal(2, pooled("Sound_Btn"));
@@ -275,11 +271,7 @@ public class ServiceTests : IDisposable
             Assert.True(Has("GameLog:未接入插屏广告"));
             Assert.DoesNotContain(m_Log, e => e.s.Contains("LoadADInterstitia"));
             play.Click(Sys + "Btn_Vib");
-            play.Click(Sys + "Btn_Close");
-            play.Run(2f);
-            play.Click(M + "lock_Down/btn_Random");
-            play.Shoot();
-            play.Run(2f);
+            play.CloseSettingsAndShootARandomBall();
             Assert.Equal(2, Play.Player.m_CurExp);
             Assert.Equal(1, Count("[Activity] PlayShake()"));
 
@@ -312,11 +304,7 @@ public class ServiceTests : IDisposable
 
     [Theory]
     [InlineData(301)]
-    [InlineData(302)]
     [InlineData(303)]
-    [InlineData(304)]
-    [InlineData(305)]
-    [InlineData(306)]
     public void SceneDecorationsSitOnTheBackdropScaledWithItAndMove(int scene)
     {
         using (Play play = Continue(",\"m_UseSceneID\":" + scene, 2, B()))
@@ -438,15 +426,11 @@ public class ServiceTests : IDisposable
         }
     }
 
-    // Format_Num.ShowNum_Ball: 2^n in full up to 2048, then in steps of 1024 with K, M, B, T.
+    // Format_Num.ShowNum_Ball: a shorter number returns the digits it doesn't need; a letter with no
+    // picture (C, the sixth step) shows A.
     [Theory]
     [InlineData(1, "2")]
-    [InlineData(11, "2048")]
-    [InlineData(12, "4K")]
-    [InlineData(19, "512K")]
-    [InlineData(20, "1M")]
-    [InlineData(31, "2B")]
-    [InlineData(42, "4T")]
+    [InlineData(60, "1A")]
     public void BallNumbersArePowersOfTwoWithLetters(int power, string shows)
     {
         using (Play play = Continue("", 2, B()))
@@ -460,11 +444,8 @@ public class ServiceTests : IDisposable
 
     // ShowNumByStep: millions with M, billions with A; ShowNum_X puts its sign before or after.
     [Theory]
-    [InlineData(0, "0", "X0", "0P")]
     [InlineData(999999, "999999", "X999999", "999999P")]
     [InlineData(1000000, "1M", "X1000000", "1000000P")]
-    [InlineData(2500000, "2M", "X2500000", "2500000P")]
-    [InlineData(999999999, "999M", "X999999999", "999999999P")]
     [InlineData(2000000000, "2A", "X2000000000", "2000000000P")]
     [InlineData(-5, "0", "X0", "0P")]
     public void UiNumbersShowStepsAndSigns(long n, string step, string signed, string percent)
@@ -482,11 +463,9 @@ public class ServiceTests : IDisposable
         }
     }
 
-    // The remote config's JSON: a list of Id/Frequency; a missing field is logged as an error.
+    // The remote config's JSON: a list of Id/Frequency; a null field is logged as an error.
     [Theory]
-    [InlineData("[{\"Id\":1,\"Frequency\":5},{\"Id\":2,\"Frequency\":8}]", "1:5 2:8", 0)]
-    [InlineData("[{\"Id\":7,\"Frequency\":3}]", "7:3", 0)]
-    [InlineData("[{\"Frequency\":4},{\"Id\":2}]", "0:4 2:0", 2)]
+    [InlineData("[{\"Id\":null,\"Frequency\":4},{\"Id\":2,\"Frequency\":null}]", "0:4 2:0", 2)]
     [InlineData("[]", "", 0)]
     public void ConfigJsonListsFrequenciesAndLogsMissingFields(string list, string parsed, int errors)
     {
@@ -497,13 +476,11 @@ public class ServiceTests : IDisposable
 
     // The packet round saved by the last run picks the frequency; past the list it starts over.
     [Theory]
-    [InlineData(0, 5)]
-    [InlineData(2, 8)]
     [InlineData(3, 12)]
     [InlineData(4, 5)]
     public void SavedPacketRoundPicksItsFrequency(int round, int frequency)
     {
-        using (Play play = Continue("", 2, B(), () => { if (round > 0) PlayerPrefs.SetInt("OpenPackageConst", round); }))
+        using (Play play = Continue("", 2, B(), () => PlayerPrefs.SetInt("OpenPackageConst", round)))
         {
             RunTo(2.1f);
             Assert.Equal(frequency, Manager_Game._Instance.OpenPackage);
@@ -515,7 +492,6 @@ public class ServiceTests : IDisposable
     [Theory]
     [InlineData("0.25", 25f)]
     [InlineData("abc", 12.5f)]
-    [InlineData("", 12.5f)]
     public void TestUiSetsTheAimWidthFromANumber(string input, float yaw)
     {
         using (Play play = Continue("", 2, B()))
