@@ -35,7 +35,6 @@ public class FeatureTests : IDisposable
 
     static Ctr_Ball Waiting { get { return GameObject.Find("SceneRoot/Root_Born/ShotDir").GetComponentInChildren<Ctr_Ball>(); } }
     static Ctr_Ball[] OnTable { get { return GameObject.Find("SceneRoot/Root_Ball").GetComponentsInChildren<Ctr_Ball>(); } }
-    static Texture Tex(string path) { return GameObject.Find(path).GetComponent<MeshRenderer>().material.mainTexture; }
     static bool Shown(string path) { return GameObject.Find(path) != null; }
 
     [Fact]
@@ -133,7 +132,7 @@ public class FeatureTests : IDisposable
             Assert.Equal(50, Me.m_Gold);
             play.Click(string.Format(icon, 1, 1));
             Assert.Equal(102, Me.m_UseTableSkin);
-            Assert.Equal("102", Tex("SceneRoot/Table/TableSkin").name);
+            Assert.Equal("102", Play.Tex("SceneRoot/Table/TableSkin").name);
 
             play.Run(1f);
             play.Click(Skin + "Btn_Left");
@@ -164,7 +163,7 @@ public class FeatureTests : IDisposable
             Assert.False(Shown(Scene + "Btn_Gold"));
             play.Click(Scene + "Btn_Right");
             Assert.Equal("title_302", play.Get<Image>(Scene + "Title").sprite.name);
-            Assert.Equal("302", Tex("Plane").name);
+            Assert.Equal("302", Play.Tex("Plane").name);
             Assert.Equal(2.7f, GameObject.Find("Scene1(Clone)").GetComponent<LockToPos>().vLockPos.x);
             Assert.Equal(0f, play.Get<Image>(Scene + "ProGress/Fill").fillAmount);
             play.Click(Scene + "Btn_Gold");
@@ -180,10 +179,10 @@ public class FeatureTests : IDisposable
             Assert.Equal(302, Me.m_UseSceneID);
             Assert.False(Shown(Scene + "Btn_Use"));
             play.Click(Scene + "Btn_Right");
-            Assert.Equal("303", Tex("Plane").name);
+            Assert.Equal("303", Play.Tex("Plane").name);
             play.Click(Scene + "Btn_Close");
             Assert.False(Shown(Scene + "Title"));
-            Assert.Equal("302", Tex("Plane").name);
+            Assert.Equal("302", Play.Tex("Plane").name);
             Assert.Equal(2.7f, GameObject.Find("Scene1(Clone)").GetComponent<LockToPos>().vLockPos.x);
             Assert.Null(Host.Resolve("Scene1(Clone)#1"));
         }

@@ -193,7 +193,7 @@ public class GameplayTests : IDisposable
             Assert.Equal(new[] { 3, 42, 1234, 9 }, new[] { Me.m_Lv, Me.m_CurScore, Me.m_Gold, Me.m_Shot });
             Assert.Equal(3, Me.m_UseBallSkin);
             Assert.False(Me.GetSkin(3).bLock);
-            Assert.Equal("102", GameObject.Find("SceneRoot/Table/TableSkin").GetComponent<MeshRenderer>().material.mainTexture.name);
+            Assert.Equal("102", Play.Tex("SceneRoot/Table/TableSkin").name);
             Assert.Equal(next, Waiting.PowerNum);
             Ctr_Ball shot = Table.Single(b => b.PowerNum == 2);
             Assert.Equal(pos.x, shot.transform.localPosition.x, 0.1);

@@ -49,6 +49,7 @@ public sealed class Play : IDisposable
     public T Get<T>(string path) { GameObject go = GameObject.Find(path); Assert.True(go != null, "no active " + path); return go.GetComponent<T>(); }
     public void Click(string path) { Assert.True(Host.Click(path), "no active " + path); Host.Run(0.1f); }
     public GameObject Resolve(string path) { return Host.Resolve(path); }
+    public static Texture Tex(string path) { return GameObject.Find(path).GetComponent<MeshRenderer>().material.mainTexture; }
     public const string UI = "GUIRoot/Canvas_UI/";
 
     // The guide's OK on a first start: a new game begins.

@@ -16,7 +16,7 @@ public class StartTest
             Assert.Null(play.Find(Play.UI + "UI_Main(Clone)/UI_Guide"));
             Assert.Equal(14, Play.Player.m_Shot);
             Assert.Equal(6, Manager_Game._Instance.m_nMaxPower);
-            Assert.Equal("101", GameObject.Find("SceneRoot/Table/TableSkin").GetComponent<MeshRenderer>().material.mainTexture.name);
+            Assert.Equal("101", Play.Tex("SceneRoot/Table/TableSkin").name);
             Assert.Single(GameObject.Find("SceneRoot/Root_Born/ShotDir").GetComponentsInChildren<Ctr_Ball>());
         }
     }

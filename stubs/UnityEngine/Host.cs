@@ -456,7 +456,7 @@ namespace UnityEngine
                 if (c is UI.InputField input) sb.Append(" input=\"").Append(input.text).Append('"');
                 if (c is UI.Image img) sb.Append(" sprite=").Append(img.sprite != null ? img.sprite.name : "-").Append(" fill=").Append(img.fillAmount.ToString("0.##"));
                 if (c is Renderer r && r.sharedMaterial != null && r.sharedMaterial.mainTexture != null) sb.Append(" tex=").Append(r.sharedMaterial.mainTexture.name);
-                if ((c is UI.Image || c is UI.Text) && c is UI.Graphic g && g.color.a != 1f) sb.Append(" alpha=").Append(Mathf.F(Mathf.Clamp01(g.color.a), "0.##"));
+                if (c is UI.Graphic g && g.color.a != 1f) sb.Append(" alpha=").Append(Mathf.F(Mathf.Clamp01(g.color.a), "0.##"));
             }
             sb.Append(" pos=").Append(t.position);
             if (t.localEulerAngles != Vector3.zero) sb.Append(" rot=").Append(t.localEulerAngles);
