@@ -37,7 +37,7 @@ public class GameplayTests : IDisposable
     static float Aim { get { Vector3 f = Ctr_Line._Instance.GetDir(); return Mathf.Atan2(f.x, f.z) * Mathf.Rad2Deg; } }
 
     [Fact]
-    public void ADragTurnsTheAimAndLiftingShootsAlongItButNotFromTheBombButton()
+    public void ADragTurnsTheAimAndLiftingShootsAlongItButNotFromAButtonOrAnOpenPanel()
     {
         using (Play play = new Play())
         {
@@ -75,6 +75,21 @@ public class GameplayTests : IDisposable
             Assert.Same(ball, Waiting);
             Assert.Equal(aim, Aim);
             Assert.Equal(13, Me.m_Shot);
+
+            // Nor from the skin button, whose click opens the shop; the open shop covers the table.
+            Host.TouchDown(990, 1540);
+            Host.TouchMove(1090, 1540);
+            Host.TouchUp();
+            play.Click(M + "btn_skin");
+            play.Shoot(100);
+            play.Run(2.5f);
+            Assert.Same(ball, Waiting);
+            Assert.Equal(13, Me.m_Shot);
+            play.Click(Play.UI + "UI_Skin(Clone)/UI/Btn_Close");
+            play.Run(1f);
+            Assert.Null(play.Find(Play.UI + "UI_Skin(Clone)"));
+            play.Shoot(100);
+            Assert.Contains(ball, Table);
         }
     }
 

@@ -352,6 +352,8 @@ public class ServiceTests : IDisposable
             Assert.InRange(Vector3.Distance(flash.forward, Vector3.up) + Vector3.Distance(flash.up, Vector3.back), 0, 1e-3f);
             Assert.Equal(T("SceneRoot/Root_Dest").position, T(Play.UI + "Lock_Dest").position);
 
+            // The continued game's task offer covers the table: declined before the wallet opens.
+            play.Click(Play.UI + "UI_Task(Clone)/Offer/Btn_Close");
             Transform btn = T(M + "btn_redPackage");
             Host.Click(M + "btn_redPackage");
             float max = 0;
