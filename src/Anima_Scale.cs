@@ -144,6 +144,11 @@ public class Anima_Scale : MonoBehaviour {
                         nLoop = 0;
                         m_fStartScale = m_fCurScale;
                         m_CurData = null;
+                        if (EndCall != null)
+                        {
+                            EndCall();
+                            EndCall = null;
+                        }
                         return;
                     }
                     m_CurData = m_fScaleData[nLoop];

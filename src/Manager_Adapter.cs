@@ -74,7 +74,7 @@ public class Manager_Adapter : MonoBehaviour
         vScale.z = fz * 0.1f;
         ViewPlane.localScale = vScale;
         vScale = ViewPlane.position;
-        vScale.z = corners[0].z + (Mathf.Abs(corners[3].z) + Mathf.Abs(corners[0].z)) * 0.5f;
+        vScale.z = corners[0].z + (corners[3].z - corners[0].z) * 0.5f;
         ViewPlane.position = vScale;
         for (int i = 0; i < 4; i++)
         {

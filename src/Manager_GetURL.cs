@@ -64,6 +64,7 @@ public class Manager_GetURL : MonoBehaviour
                 OpenUIad = false;              
             }               
         }
+        webRequest.Dispose();
     }
 
     IEnumerator GetURLSDKData()
@@ -99,6 +100,7 @@ public class Manager_GetURL : MonoBehaviour
 
             Manager_SDK._Instance.TellSDKType();
         }
+        webRequest.Dispose();
     }
 
     IEnumerator GetURLData()
@@ -121,5 +123,6 @@ public class Manager_GetURL : MonoBehaviour
 
 
         }
+        webRequest.Dispose();
     }
 }

@@ -212,15 +212,13 @@ public class Manager_Local : MonoBehaviour
 
     private void SaveToLocal(string str, string strPath)
     {
-        if (File.Exists(strPath))
-        {
-            File.Delete(strPath);
-        }
-        FileStream fileWrite = new FileStream(strPath, FileMode.Create);
+        // Written beside the save first, then moved over it, so the old save stays whole until the new one is.
+        FileStream fileWrite = new FileStream(strPath + ".tmp", FileMode.Create);
         Byte[] data = Encoding.UTF8.GetBytes(str);
         fileWrite.Write(data, 0, data.Length);
         fileWrite.Close();
         fileWrite.Dispose();
+        File.Move(strPath + ".tmp", strPath, true);
     }
 
     private void OnDestroy()

@@ -238,6 +238,7 @@ public class Manager_Task : MonoBehaviour
             m_ActTask.ClearCondition();
             if (m_ActTask.CurTask.TaskCondition.Length == 0)
             {
+                m_ActTask.CurTask = null;
                 return false;
             }
             // Built once CurTask is set and before the counters, so that a colour counter takes the

@@ -78,7 +78,7 @@ public class Manager_Touch:MonoBehaviour
     /// </summary>
     public float GetZ(Vector2 vScenePos)
     {
-        ray = m_WorldCamera.ScreenPointToRay(vScenePos);
+        ray = WolrdCamera.ScreenPointToRay(vScenePos);
         if (Physics.Raycast(ray, out hit, 100, m_GroundLayer))
         {
             Debug.Log("hit " + hit.point);
@@ -88,7 +88,7 @@ public class Manager_Touch:MonoBehaviour
     }    
     public Vector3 GetHitPos(Vector2 vScenePos)
     {
-        ray = m_WorldCamera.ScreenPointToRay(vScenePos);
+        ray = WolrdCamera.ScreenPointToRay(vScenePos);
         if (Physics.Raycast(ray, out hit, 100, m_GroundLayer))
         {           
             return hit.point;

@@ -78,7 +78,7 @@ public class UI_Button : Button
     }
     public override void OnPointerUp(PointerEventData eventData)
     {
-        base.OnPointerExit(eventData);
+        base.OnPointerUp(eventData);
         if (m_UpCall != null)
         {
             m_UpCall();

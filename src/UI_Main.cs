@@ -27,6 +27,7 @@ public class UI_Main : UI_Base
     Text m_PackageNum;
     GameObject m_Obj_Skin;
     GameObject m_Obj_System;
+    GameObject m_Obj_RedPackage;
     GameObject m_Obj_Scene;
     GameObject m_TaskObj;
     GameObject m_Notice_Random;
@@ -143,8 +144,8 @@ public class UI_Main : UI_Base
         btn.SetBtnCall(null, Btn_Skin_Click);
 
         btn = transform.Find("btn_redPackage").GetComponent<UI_Button>();
-        m_Obj_System = btn.gameObject;
-        scale = m_Obj_System.AddComponent<Anima_Scale>();
+        m_Obj_RedPackage = btn.gameObject;
+        scale = m_Obj_RedPackage.AddComponent<Anima_Scale>();
         scale.AddAnima("down", Const_Data.BtnDownAnima);
         scale.AddAnima("up", Const_Data.BtnUpAnima);
         btn.SetAnimaCompent(scale);
@@ -475,6 +476,7 @@ public class UI_Main : UI_Base
         m_Obj_Scene.SetActive(bAct);
         m_Obj_Skin.SetActive(bAct);
         m_Obj_System.SetActive(bAct);
+        m_Obj_RedPackage.SetActive(bAct);
         DownObj.SetActive(bAct);
     }
 

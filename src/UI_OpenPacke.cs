@@ -30,6 +30,7 @@ public class UI_OpenPacke : UI_Base
     {
         m_CloseObj = this.transform.Find("Back/btn_Back").gameObject;
         m_CloseObj.SetActive(false);
+        CancelInvoke("ShowClose");
         Invoke("ShowClose", 4);
         if (m_BackObj != null)
             return;

@@ -1,3 +1,4 @@
+using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -34,7 +35,7 @@ public class UI_RedPacke : UI_Base
     private Image m_unrecorded;
 
     private float m_alph = 0;
-    private float m_fadeSpeed = 0.0003f;
+    private float m_fadeSpeed = 2f; // alpha per second
     private float m_waitTime = 2;
     private Text RedPackageNum;
 
@@ -83,40 +84,45 @@ public class UI_RedPacke : UI_Base
         uibutton.SetBtnCall(null, btn_500_Click, null);
 
         uibutton = this.transform.Find("Back/btn_ CashOutNotes").GetComponent<UI_Button>();
-        uibutton.SetBtnCall(null, BtnCashOutNotes_Click, null);
+        // The fades run on the game manager, so that closing the wallet mid-fade doesn't stop them.
+        uibutton.SetBtnCall(null, delegate () { Manager_Game._Instance.StartCoroutine(BtnCashOutNotes_Click()); }, null);
 
         uibutton = this.transform.Find("Back/btn_CashOutNow").GetComponent<UI_Button>();
-        uibutton.SetBtnCall(null, BtnCashOutNow_Click, null);
+        uibutton.SetBtnCall(null, delegate () { Manager_Game._Instance.StartCoroutine(BtnCashOutNow_Click()); }, null);
 
 
         uibutton = this.transform.Find("Back/btn_Back").GetComponent<UI_Button>();
         uibutton.SetBtnCall(null, BtnBack_Click, null);
     }
-    private void BtnCashOutNotes_Click()
+    private IEnumerator BtnCashOutNotes_Click()
     {
         while (m_alph <= 1)
         {
             m_alph += (m_fadeSpeed * Time.deltaTime);
             m_unrecorded.color = new Color(1, 1, 1, m_alph);
+            yield return null;
         }
-        Invoke("CloseUnrecorded", m_waitTime);
+        yield return new WaitForSeconds(m_waitTime);
+        yield return CloseUnrecorded();
 
     }
-    void CloseUnrecorded()
+    IEnumerator CloseUnrecorded()
     {
         while (m_alph >= 0)
         {
             m_alph -= (m_fadeSpeed * Time.deltaTime);
             m_unrecorded.color = new Color(1, 1, 1, m_alph);
+            yield return null;
         }
         m_alph = 0;
     }
-    void CloseInsufficient()
+    IEnumerator CloseInsufficient()
     {
         while (m_alph >= 0)
         {
             m_alph -= (m_fadeSpeed * Time.deltaTime);
             m_insufficient.color = new Color(1, 1, 1, m_alph);
+            yield return null;
         }
         m_alph = 0;
     }
@@ -131,14 +137,16 @@ public class UI_RedPacke : UI_Base
     }
 
 
-    private void BtnCashOutNow_Click()
+    private IEnumerator BtnCashOutNow_Click()
     {
         while (m_alph <= 1)
         {
             m_alph += (m_fadeSpeed * Time.deltaTime);
             m_insufficient.color = new Color(1, 1, 1, m_alph);
+            yield return null;
         }
-        Invoke("CloseInsufficient", m_waitTime);
+        yield return new WaitForSeconds(m_waitTime);
+        yield return CloseInsufficient();
     }
 
     private void btn_500_Click()

@@ -110,7 +110,7 @@ public class UI_Skin : UI_Base
         btnnotice.SetBtnCall(null, Btn_NotickClick);
         Anima_Scale btnnoticeAnima = btnnotice.gameObject.AddComponent<Anima_Scale>();
         btnnoticeAnima.AddAnima("down", Const_Data.BtnDownAnima, 1F);
-        btnnoticeAnima.AddAnima("down", Const_Data.BtnUpAnima);
+        btnnoticeAnima.AddAnima("up", Const_Data.BtnUpAnima);
         btnnotice.SetAnimaCompent(btnnoticeAnima);
         btnnotice.SetAnima("down", "up");
         m_MaxGroup = Const_Data.MaxSkinType;

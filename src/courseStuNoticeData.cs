@@ -28,7 +28,7 @@ public  class courseStuNoticeData
     {
         JsonData js = JsonMapper.ToObject<JsonData>(json);
         courseStuNoticeData data = new courseStuNoticeData();
-        if (js["Id"] != null)
+        if (js.ContainsKey("Id") && js["Id"] != null)
         {
             Debug.Log(js["Id"]);
             data.id = int.Parse(js["Id"].ToString());
@@ -37,7 +37,7 @@ public  class courseStuNoticeData
         {
             Debug.LogError("Id为空!检查配置的Json文件");
         }
-        if (js["Frequency"] != null)
+        if (js.ContainsKey("Frequency") && js["Frequency"] != null)
         {
             data.frequency = int.Parse(js["Frequency"].ToString());
         }

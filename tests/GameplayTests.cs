@@ -155,12 +155,15 @@ public class GameplayTests : IDisposable
     [InlineData(false)]
     public void OutOfShotsOpensTheResultWithReviveOrRestart(bool revive)
     {
-        using (Play play = Continue(",\"m_Shot\":0,\"m_CurScore\":50", 1, "3,0,2"))
+        using (Play play = Continue(",\"m_Shot\":0,\"m_CurScore\":50,\"m_BombNum\":2", 1, "3,0,2"))
         {
             string R = Play.UI + "UI_Result(Clone)/Back/";
             play.Shoot();
             play.Run(2.2f);
             Assert.Null(Waiting);
+            // A bomb still waiting when the new game starts goes back to the bomb pool.
+            Ctr_Ball bomb = null;
+            if (!revive) { play.Click(M + "lock_Down/btn_Bomb"); bomb = Waiting; }
             play.Click(R + (revive ? "Btn_Free" : "Btn_Restart"));
             play.Run(0.6f);
             Assert.Null(play.Find(Play.UI + "UI_Result(Clone)"));
@@ -177,6 +180,8 @@ public class GameplayTests : IDisposable
                 Assert.Equal(14, Me.m_Shot);
                 Assert.Empty(Table);
                 Assert.Equal(0, Me.m_CurScore);
+                play.Click(M + "lock_Down/btn_Bomb");
+                Assert.Same(bomb, Waiting);
             }
         }
     }

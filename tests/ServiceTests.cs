@@ -155,14 +155,23 @@ public class ServiceTests : IDisposable
             {
                 Image notice = play.Get<Image>(Wallet + btn.Split(':')[1]);
                 Assert.Equal(0f, notice.color.a);
+                // It fades in over frames, shows for 2 s, then fades out.
                 play.Click(Wallet + btn.Split(':')[0]);
+                Assert.InRange(notice.color.a, 0.1f, 0.5f);
+                play.Run(0.5f);
                 Assert.True(notice.color.a > 1);
-                play.Run(2f);
-                Assert.InRange(notice.color.a, -0.01f, 0.01f);
+                play.Run(1.5f);
+                Assert.True(notice.color.a > 1);
+                play.Run(1.1f);
+                Assert.InRange(notice.color.a, -0.05f, 0.01f);
             }
+            // Closed while a notice shows, the wallet opens again with the notice gone.
+            play.Click(Wallet + "btn_CashOutNow");
             play.Click(Wallet + "btn_Back");
-            play.Run(0.5f);
+            play.Run(3.5f);
             Assert.False(Shown(Wallet));
+            play.Click(M + "btn_redPackage");
+            Assert.InRange(play.Get<Image>(Wallet + "insufficient").color.a, -0.05f, 0.01f);
         }
     }
 
@@ -376,6 +385,15 @@ public class ServiceTests : IDisposable
             for (int i = 0; i < 40 && !effect.gameObject.activeSelf; i++) play.Run(0.05f);
             Assert.True(effect.gameObject.activeSelf);
             Assert.Single(T("SceneRoot/Root_Ball").Cast<Transform>(), c => c.name == "Type_Combine(Clone)");
+
+            // An animation whose last step rises calls the end callback registered under its name.
+            Anima_Scale anima = btn.GetComponent<Anima_Scale>();
+            int ended = 0;
+            anima.AddAnima("grow", Const_Data.BtnUpAnima.Take(1).ToList(), 1f);
+            anima.AddCall("grow", () => ended++);
+            anima.ActAnima("grow");
+            play.Run(0.2f);
+            Assert.Equal(1, ended);
         }
     }
 

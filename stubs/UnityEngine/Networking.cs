@@ -18,7 +18,7 @@ namespace UnityEngine.Networking
         public override bool isDone { get { return m_Done; } }
     }
 
-    public class UnityWebRequest
+    public class UnityWebRequest : IDisposable
     {
         static readonly HttpClient s_Client = new HttpClient();
         string url;
@@ -59,5 +59,8 @@ namespace UnityEngine.Networking
             });
             return op;
         }
+
+        // The response is read and released in SendWebRequest; nothing native is held.
+        public void Dispose() { }
     }
 }
