@@ -340,7 +340,7 @@ public class Ctr_Ball : MonoBehaviour {
         m_BallType = balltype;
 
         int nID = m_ColLv;
-        string strPetName = "Special";
+        string strPicName = "Special";
         switch (m_BallType)
         {
             case Type_Ball.Type_Normal:
@@ -349,7 +349,7 @@ public class Ctr_Ball : MonoBehaviour {
                 {
                     return;
                 }
-                strPetName = tempSkin.PicName;
+                strPicName = tempSkin.PicName;
                 m_Render.material = Manager_Asset._Instance.GetMaterByID(tempSkin.ID, nID - 1);
                 return;
             case Type_Ball.Type_Bomb:
@@ -395,7 +395,7 @@ public class Ctr_Ball : MonoBehaviour {
         Const_Data.ScaleToObj(gameObject, Vector3.one * 0.2f, 0.5f, iTween.EaseType.easeOutBounce);
 
         NumLock.ClearNum();
-        m_Render.material = Manager_Asset._Instance.GetMaterByName(strPetName, nID - 1);
+        m_Render.material = Manager_Asset._Instance.GetMaterByName(strPicName, nID - 1);
     }
 
     public bool CheckBallType(Type_Ball _Ball)

@@ -7,7 +7,7 @@
 using UnityEngine;
 
 public class LookAtCamera : MonoBehaviour {
-    private Camera m_MainCanmer;
+    private Camera m_MainCamera;
     private Transform m_BallTrans;
     private Ray ray;
     private RaycastHit hit;
@@ -16,21 +16,21 @@ public class LookAtCamera : MonoBehaviour {
 
     // Use this for initialization
     void Start () {
-        m_MainCanmer = GameObject.Find("Main Camera").GetComponent<Camera>();
+        m_MainCamera = GameObject.Find("Main Camera").GetComponent<Camera>();
         m_BallTrans = transform.parent.Find("Ball");
         nLayer = LayerMask.NameToLayer("Ball");
     }
 
     // Update is called once per frame
     void Update () {
-        transform.LookAt(m_MainCanmer.transform);
+        transform.LookAt(m_MainCamera.transform);
 
         m_vTemp = transform.localEulerAngles;
         m_vTemp.y = 0;
         m_vTemp.x = -m_vTemp.x;
         transform.localEulerAngles = m_vTemp;
 
-        ray = new Ray(m_MainCanmer.transform.position, m_BallTrans.position - m_MainCanmer.transform.position);
+        ray = new Ray(m_MainCamera.transform.position, m_BallTrans.position - m_MainCamera.transform.position);
         if (Physics.Raycast(ray, out hit, 1000, (1 << nLayer)))
         {
             transform.position = hit.point;

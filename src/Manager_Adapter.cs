@@ -87,10 +87,10 @@ public class Manager_Adapter : MonoBehaviour
 
     void ResetSceneSize(float fW)
     {
-       float bScale = fW / fOrignalW_Plane;
-        ScenenRoot.localScale = Vector3.one * bScale;
-        bScale = (1 - bScale) * 0.5f;
-       ScenenRoot.position = new Vector3(0, 0, bScale);
+       float fScale = fW / fOrignalW_Plane;
+        ScenenRoot.localScale = Vector3.one * fScale;
+        fScale = (1 - fScale) * 0.5f;
+       ScenenRoot.position = new Vector3(0, 0, fScale);
        
         UI_Main._Instance.m_bSyncPos = true;
         Manager_Scene._Instance.RefreshScene(Manager_Game._Instance.MePlayer.m_UseSceneID);

@@ -108,8 +108,8 @@ public class Manager_Touch:MonoBehaviour
     {
         // Only the first touch is read. Stationary and Canceled phases do nothing.
         if (Input.touchCount == 0) { return; }
-        Touch tache = Input.GetTouch(0);
-        switch (tache.phase)
+        Touch touch = Input.GetTouch(0);
+        switch (touch.phase)
         {
             case TouchPhase.Began:
                 bInUI = IsInUI();
@@ -117,14 +117,14 @@ public class Manager_Touch:MonoBehaviour
                 {
                     return;
                 }
-                m_vDownPos = tache.position;
+                m_vDownPos = touch.position;
                 break;
             case TouchPhase.Moved:
                 if (bInUI)
                 {
                     return;
                 }
-                m_vDragPos = tache.position;
+                m_vDragPos = touch.position;
                 // The rotation follows the total horizontal offset, not the step since the last
                 // frame: a press at x=300 dragged to x=420 passes 120.
                 Ctr_Line._Instance.SetRotate(m_vDragPos.x - m_vDownPos.x);

@@ -38,8 +38,8 @@ public class Test : MonoBehaviour
     {
         Ray bl = camera.ViewportPointToRay(new Vector3(0, 0, 1));
         Ray br = camera.ViewportPointToRay(new Vector3(1, 0, 1));
-        Ray tr = camera.ViewportPointToRay(new Vector3(0, 1, 1));
-        Ray tl = camera.ViewportPointToRay(new Vector3(1, 1, 1));
+        Ray tl = camera.ViewportPointToRay(new Vector3(0, 1, 1));
+        Ray tr = camera.ViewportPointToRay(new Vector3(1, 1, 1));
 
         corners = new Vector3[4];
 
@@ -47,8 +47,8 @@ public class Test : MonoBehaviour
         // callers must check the result before using the array.
         if (!GetRayPlaneIntersection(ref plane, bl, out corners[0]) ||
             !GetRayPlaneIntersection(ref plane, br, out corners[1]) ||
-            !GetRayPlaneIntersection(ref plane, tl, out corners[2]) ||
-            !GetRayPlaneIntersection(ref plane, tr, out corners[3]))
+            !GetRayPlaneIntersection(ref plane, tr, out corners[2]) ||
+            !GetRayPlaneIntersection(ref plane, tl, out corners[3]))
         {
             return false;
         }

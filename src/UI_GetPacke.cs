@@ -16,9 +16,9 @@ public class UI_GetPacke : UI_Base
                 obj.transform.SetParent(Manager_Game._Instance.Root_UI);
                 obj.transform.localEulerAngles = Vector3.zero;
                 obj.transform.localScale = Vector3.one;
-                RectTransform _R = obj.GetComponent<RectTransform>();
-                _R.offsetMax = Vector2.zero;
-                _R.offsetMin = Vector2.zero;
+                RectTransform rect = obj.GetComponent<RectTransform>();
+                rect.offsetMax = Vector2.zero;
+                rect.offsetMin = Vector2.zero;
                 _meInstance = obj.GetComponent<UI_GetPacke>();
             }
             return _meInstance;
@@ -66,17 +66,17 @@ public class UI_GetPacke : UI_Base
         m_GetCash.text = "" + Manager_Game._Instance.AddPackageNum;
 
         UI_Button btn = transform.Find("Back/btn_GetCash").GetComponent<UI_Button>();
-        Anima_Scale _Add = btn.gameObject.AddComponent<Anima_Scale>();
+        Anima_Scale scale = btn.gameObject.AddComponent<Anima_Scale>();
 
         btn.SetBtnCall(null, BtnGetCash, null);
 
 
         btn = transform.Find("Back/btn_MakeMoney").GetComponent<UI_Button>();
-        _Add = btn.gameObject.AddComponent<Anima_Scale>();
+        scale = btn.gameObject.AddComponent<Anima_Scale>();
 
-        _Add.AddAnima("down", Const_Data.BtnDownAnima, -1);
-        _Add.AddAnima("up", Const_Data.BtnUpAnima, -1);
-        btn.SetAnimaCompent(_Add);
+        scale.AddAnima("down", Const_Data.BtnDownAnima, -1);
+        scale.AddAnima("up", Const_Data.BtnUpAnima, -1);
+        btn.SetAnimaCompent(scale);
         btn.SetAnima("down", "up");
 
         btn.SetBtnCall(null, BtnMakeMoney, null);
@@ -84,11 +84,11 @@ public class UI_GetPacke : UI_Base
 
 
         btn = transform.Find("Back/btn_Close").GetComponent<UI_Button>();
-        _Add = btn.gameObject.AddComponent<Anima_Scale>();
+        scale = btn.gameObject.AddComponent<Anima_Scale>();
 
-        _Add.AddAnima("down", Const_Data.BtnDownAnima, -1);
-        _Add.AddAnima("up", Const_Data.BtnUpAnima, -1);
-        btn.SetAnimaCompent(_Add);
+        scale.AddAnima("down", Const_Data.BtnDownAnima, -1);
+        scale.AddAnima("up", Const_Data.BtnUpAnima, -1);
+        btn.SetAnimaCompent(scale);
         btn.SetAnima("down", "up");
 
         btn.SetBtnCall(null, BtnMakeMoney, null);

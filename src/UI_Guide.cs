@@ -18,11 +18,11 @@ public class UI_Guide : MonoBehaviour {
     public void Init()
     {
         UI_Button btn = transform.Find("OK").GetComponent<UI_Button>();
-        Anima_Scale _Add = btn.gameObject.AddComponent<Anima_Scale>();
+        Anima_Scale scale = btn.gameObject.AddComponent<Anima_Scale>();
 
-        _Add.AddAnima("down", Const_Data.BtnDownAnima, -1);
-        _Add.AddAnima("up", Const_Data.BtnUpAnima, -1);
-        btn.SetAnimaCompent(_Add);
+        scale.AddAnima("down", Const_Data.BtnDownAnima, -1);
+        scale.AddAnima("up", Const_Data.BtnUpAnima, -1);
+        btn.SetAnimaCompent(scale);
         btn.SetAnima("down", "up");
         btn.SetBtnCall(null, Ok_Click, null);
     }

@@ -268,9 +268,9 @@ public class UI_Main : UI_Base
         int level = Manager_Math._Instance.GetBallLV(nPower);
 
         // 获取皮肤数据
-        Data_Skin skinDate = Manager_Game._Instance.MePlayer.GetBallSkinData();
+        Data_Skin skinData = Manager_Game._Instance.MePlayer.GetBallSkinData();
         // 设置的贴图
-        m_BallRender.material.SetTexture("_MainTex", Manager_Asset._Instance.GetTex(skinDate.ID + "/" + level));
+        m_BallRender.material.SetTexture("_MainTex", Manager_Asset._Instance.GetTex(skinData.ID + "/" + level));
     }
 
     public void ShowDestBall(int nPower , bool bLvUP = false)
@@ -283,9 +283,9 @@ public class UI_Main : UI_Base
         int level = Manager_Math._Instance.GetBallLV(nPower);
 
         // 获取皮肤数据
-        Data_Skin skinDate = Manager_Game._Instance.MePlayer.GetBallSkinData();
+        Data_Skin skinData = Manager_Game._Instance.MePlayer.GetBallSkinData();
         // 设置的贴图
-        m_BallRender.material.SetTexture("_MainTex", Manager_Asset._Instance.GetTex(skinDate.ID + "/" + level));
+        m_BallRender.material.SetTexture("_MainTex", Manager_Asset._Instance.GetTex(skinData.ID + "/" + level));
         m_BallLVText.ShowNum_Ball(nPower, "Num_Ball");
     }
 

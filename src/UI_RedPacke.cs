@@ -172,10 +172,10 @@ public class UI_RedPacke : UI_Base
         Debug.Log("btn_100_Click");
         OnClickNum(100);
     }
-    private void OnClickNum(int moenyNum)
+    private void OnClickNum(int moneyNum)
     {
 
-        switch (moenyNum)
+        switch (moneyNum)
         {
             case 100:
                 m_100Pic.sprite = Manager_Asset._Instance.GetImage("100");

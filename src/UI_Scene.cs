@@ -143,9 +143,9 @@ public class UI_Scene : UI_Base
                     obj.transform.SetParent(m_PtObj.transform.parent);
                     obj.transform.localScale = Vector3.one;
                     obj.transform.localEulerAngles = Vector3.zero;
-                    GameObject obj2 = obj.transform.Find("pt").gameObject;
-                    obj2.SetActive(false);
-                    m_PageList.Add(obj2);
+                    GameObject ptObj = obj.transform.Find("pt").gameObject;
+                    ptObj.SetActive(false);
+                    m_PageList.Add(ptObj);
                     obj.name = (m_PageList.Count - 1).ToString();
                 }
             } else {
