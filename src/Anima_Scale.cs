@@ -62,13 +62,13 @@ public class Anima_Scale : MonoBehaviour {
         if(m_AnimaList.ContainsKey(strName))
         {
             m_AnimaList[strName].DataList = null;
-            m_AnimaList[strName].fStart = fStart < 0 ? transform.localScale.x / 1 : fStart;
+            m_AnimaList[strName].fStart = fStart < 0 ? transform.localScale.x : fStart;
             m_AnimaList[strName].DataList = scaleList;
         }
         else
         {
             Scale_Input inputValue = new Scale_Input();
-            inputValue.fStart = fStart < 0 ? transform.localScale.x / 1 : fStart;
+            inputValue.fStart = fStart < 0 ? transform.localScale.x : fStart;
             inputValue.DataList = scaleList;
             m_AnimaList.Add(strName, inputValue);
         }

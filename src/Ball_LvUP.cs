@@ -24,13 +24,13 @@ public class Ball_LvUP : MonoBehaviour {
         Const_Data.ScaleToObj(BallRender.gameObject, Vector3.zero, 3, gameObject, "AnimaEnd", iTween.EaseType.easeOutBounce);
         Const_Data.ScaleToObj(BallLvText.gameObject, Vector3.zero, 3, iTween.EaseType.easeOutBounce);
 
-        HoleObj.gameObject.SetActive(false);
-        HoleLvUP.gameObject.SetActive(true);
+        HoleObj.SetActive(false);
+        HoleLvUP.SetActive(true);
     }
 
     void AnimaEnd()
     {
-        HoleObj.gameObject.SetActive(true);
-        HoleLvUP.gameObject.SetActive(false);
+        HoleObj.SetActive(true);
+        HoleLvUP.SetActive(false);
     }
 }

@@ -318,7 +318,7 @@ public class Ctr_Ball : MonoBehaviour {
         SetAct(true);
         // The lock height is stored now, but the ball is placed at y 0.5. FixedUpdate only applies
         // fLockY once the ball is running.
-        fLockY =  1 * m_fScaleValue;
+        fLockY = m_fScaleValue;
         Vector3 vTemp = transform.position;
         vTemp.y = 0.5f;
         transform.position = vTemp;

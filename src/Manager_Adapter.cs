@@ -102,7 +102,7 @@ public class Manager_Adapter : MonoBehaviour
         if (!plane.Raycast(ray, out dis))
         {
             intersection = Vector3.zero; return false;
-        };
+        }
 
         if (dis >= 0)
         {

@@ -334,7 +334,7 @@ public class Manager_Game : MonoBehaviour
         Ctr_Ball newBall = GetNewBall();
         newBall.InitBall((State_Ball)data.BallState, data.Step, Type_Ball.Type_Normal,false);
         newBall.SetAct(true);
-        (newBall.gameObject.GetComponent<SphereCollider>() as Collider).isTrigger = true;
+        newBall.gameObject.GetComponent<SphereCollider>().isTrigger = true;
 
         if (data.BallState == (int)State_Ball.State_Born)
         {
@@ -417,7 +417,7 @@ public class Manager_Game : MonoBehaviour
             m_BornBall.ChangeMater(curSkin.ID,curSkin.SkinType);
         m_BornBall.SetAct(true);
         m_BornBall.ActBody(false);
-        (m_BornBall.gameObject.GetComponent<SphereCollider>() as Collider).isTrigger = true;
+        m_BornBall.gameObject.GetComponent<SphereCollider>().isTrigger = true;
         if(bNormal)
         {
             Const_Data.ScaleToObj(m_BornBall.gameObject, Vector3.one*0.2f, 0.5f, iTween.EaseType.easeOutBounce);
@@ -519,9 +519,7 @@ public class Manager_Game : MonoBehaviour
         m_BornBall.ActBody(true);
 
         //设置初始力度
-        {
-            m_BornBall.Ball_AddForce(Ctr_Line._Instance.GetDir(), ForceValue);
-        }
+        m_BornBall.Ball_AddForce(Ctr_Line._Instance.GetDir(), ForceValue);
 
         m_BornBall = null;
         bCreateNewBall = true;
@@ -636,7 +634,7 @@ public class Manager_Game : MonoBehaviour
                 }
                
             }
-            (newBall.gameObject.GetComponent<SphereCollider>() as Collider).isTrigger = true;
+            newBall.gameObject.GetComponent<SphereCollider>().isTrigger = true;
 
             Manager_Task._Instance.RefreshTask(Type_Condition.Type_Combine,1, iColLv, newBall.BallType);
         }
@@ -761,10 +759,7 @@ public class Manager_Game : MonoBehaviour
 
     private void RefreshBallTex()
     {
-        int ID = 0;
-       
-            ID = MePlayer.m_UseBallSkin;
-        
+        int ID = MePlayer.m_UseBallSkin;
         Data_Skin pSkinData = MePlayer.GetSkin(ID);
         if (pSkinData == null)
         {
@@ -789,14 +784,7 @@ public class Manager_Game : MonoBehaviour
         //为小球换一个材质，换皮，换其它类型都找他
         if (pSkinData.SkinType == (int)Type_SkinPage.Type_Ball || pSkinData.SkinType == (int)Type_SkinPage.Type_Trail)
         {
-            int t = pSkinData.SkinType;
-            if (t == (int)Type_SkinPage.Type_Ball || t == (int)Type_SkinPage.Type_Trail)
-            {
-                MePlayer.m_UseBallSkin = id;
-            }else
-            {
-                return;
-            }
+            MePlayer.m_UseBallSkin = id;
 
             for (int _index = 0; _index < m_BallList.Count; _index++ )
             {
@@ -811,8 +799,8 @@ public class Manager_Game : MonoBehaviour
             if (TableTex != null)
             {
 
-                float width = (float)TableTex.width;
-                float height = (float)TableTex.height;
+                float width = TableTex.width;
+                float height = TableTex.height;
                 Vector3 vSetSkinScale = Vector3.one;
                 if (width > height)
                 {
@@ -985,9 +973,7 @@ public class Manager_Game : MonoBehaviour
 
     public void PauseGame()
     {
-        {       
-            bCreateNewBall = false;
-        }
+        bCreateNewBall = false;
     }
 
     public void ResumeGame()

@@ -117,7 +117,6 @@ public class Manager_Local : MonoBehaviour
     {
         bool bHaveBorn = false;
         Manager_Game._Instance.ClearAll();
-        List<Ctr_Ball> BallList = Manager_Game._Instance.BallList;
 
         for (int i = 1; i < strArray.Length; i++)
         {
@@ -186,19 +185,18 @@ public class Manager_Local : MonoBehaviour
         List<Ctr_Ball> BallList = Manager_Game._Instance.BallList;
         lock (BallList)
         {
-            List<Ctr_Ball> BallList_Temp = Manager_Game._Instance.BallList;
             Data_SaveData Data = GetFreeData();
-            for (int i = 0; i < BallList_Temp.Count; i++)
+            for (int i = 0; i < BallList.Count; i++)
             {
-                Data.BallType = (int)(BallList_Temp[i].BallType);
-                Data.BallState = (int)(BallList_Temp[i].BallState);
-                Data.Step = BallList_Temp[i].PowerNum;
+                Data.BallType = (int)(BallList[i].BallType);
+                Data.BallState = (int)(BallList[i].BallState);
+                Data.Step = BallList[i].PowerNum;
 
-                Vector3 vPos = BallList_Temp[i].GetRecordPos();
+                Vector3 vPos = BallList[i].GetRecordPos();
                 Data.PosX = (int)(vPos.x * 100);
                 Data.PosY = (int)(vPos.z * 100);
 
-                vPos = BallList_Temp[i].GetRecordVelocity();
+                vPos = BallList[i].GetRecordVelocity();
                 Data.MoveX = (int)(vPos.x * 100);
                 Data.MoveY = (int)(vPos.z * 100);
 

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 public class UI_OpenPacke : UI_Base
@@ -34,7 +33,6 @@ public class UI_OpenPacke : UI_Base
         Invoke("ShowClose", 4);
         if (m_BackObj != null)
             return;
-        List<ScaleData_Anima> Datas = new List<ScaleData_Anima>();
         m_BackObj = this.transform.Find("Back").gameObject;
         m_OpenPacke = this.transform.Find("Back/btn_Open").gameObject;
         Const_Data.ScaleToObj(m_OpenPacke, new Vector3(-1.0f, 1.0f, 1.0f), 2, true);

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -34,7 +33,6 @@ public class UI_PackgeMax : UI_Base
     {
         if (m_BackObj != null)
             return;
-        List<ScaleData_Anima> Datas = new List<ScaleData_Anima>();
         m_BackObj = this.transform.Find("Back").gameObject;
         BtnObj = this.transform.Find("Back/Btn_GO").gameObject;
         m_Info = this.transform.Find("Back/InfoText").GetComponent<Text>();

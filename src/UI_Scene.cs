@@ -172,7 +172,7 @@ public class UI_Scene : UI_Base
         m_UnLockObj.SetActive(info.CurCnt >= info.MaxCnt && info.bLock);
         m_Title.sprite = Manager_Asset._Instance.GetImage(info.SkinName);
         m_Title.SetNativeSize();
-        float value = (float)info.CurCnt / (float)info.MaxCnt;
+        float value = (float)info.CurCnt / info.MaxCnt;
         value = value > 1 ? 1 : value;
         m_FillPic.fillAmount = value;
         int num = (int)(value * 100);

@@ -299,13 +299,12 @@ public class UI_Skin : UI_Base
     //广告回调
     public void CompleteCallBack()
     {
-        int pos = m_CurGroup;
         //金币
-        if (pos >= 0 && pos < 2) {
+        if (m_CurGroup >= 0 && m_CurGroup < 2) {
             UI_Reward._Instance.OpenUI("金币+" + Const_Data.nViewGold, false);
             Manager_Game._Instance.MePlayer.m_Gold += Const_Data.nViewGold;
             UI_Main._Instance.RefreshUI(Type_MainUI.Type_Gold);
-        } else if (pos == 2) {//加解锁
+        } else if (m_CurGroup == 2) {//加解锁
             Data_Skin info = Manager_Game._Instance.MePlayer.GetSkin(m_nUnlockID);
             if (info == null) return;
             UI_Reward._Instance.OpenUI(info.ID + "/" + info.SkinName, true);
