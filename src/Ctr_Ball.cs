@@ -152,8 +152,8 @@ public class Ctr_Ball : MonoBehaviour {
     /// <summary>
     /// The id is taken mod 200, so 205 acts as 5; a negative id stays negative and falls to
     /// default. The current ring and ring effect go back to the pool first. Ids 1–3 attach a ring
-    /// at the local origin. Ids 4–6 attach an effect of Type_Obj 10 + (id - 4), so id 5 gives
-    /// Type_Obj 11. Any other id leaves no ring. m_RandomEffect is not touched here.
+    /// at the local origin. Ids 4–6 attach an effect of Type_Ring1 + (id - 4), so id 5 gives
+    /// Type_Ring2. Any other id leaves no ring. m_RandomEffect is not touched here.
     /// </summary>
     public void AddToRing(int id)
     {
@@ -188,7 +188,7 @@ public class Ctr_Ball : MonoBehaviour {
             case 6:
                 if (m_RingEffct == null)
                 {
-                    m_RingEffct = Manager_BackUP._Instance.GetEffectObj((Type_Obj)(10 + (id - 4)));
+                    m_RingEffct = Manager_BackUP._Instance.GetEffectObj(Type_Obj.Type_Ring1 + (id - 4));
                     m_RingEffct.transform.SetParent(transform);
                     m_RingEffct.transform.localScale = Vector3.one;
                     m_RingEffct.gameObject.SetActive(true);
@@ -409,14 +409,14 @@ public class Ctr_Ball : MonoBehaviour {
     }
 
     /// <summary>
-    /// nSkinType 2 gives a ring skin through AddToRing. Any other value calls ClearRing, which also
-    /// removes a Random ball's effect.
+    /// A VIP ball skin type (Skin_VIPBall) gives a ring skin through AddToRing. Any other type calls
+    /// ClearRing, which also removes a Random ball's effect.
     /// </summary>
     public void ChangeMater(int id, int nSkinType)
     {
         m_Render.material = Manager_Asset._Instance.GetMaterByID(id, m_ColLv - 1);
 
-        if(nSkinType == 2)
+        if(nSkinType == (int)Skin_Type.Skin_VIPBall)
         {
             AddToRing(id);
         }

@@ -366,7 +366,7 @@ public class Manager_Game : MonoBehaviour
         }
         newBall.transform.localScale = Vector3.one * newBall.ScaleValue;
 
-        if (data.BallType == 3)
+        if (data.BallType == (int)Type_Ball.Type_Flash)
         {
             newBall.ChangeBallType(Type_Ball.Type_Flash);
         }

@@ -41,7 +41,7 @@ public class Manager_SDK : MonoBehaviour
     //调用原生插屏
     public void LoadADInterstitia()
     {
-		if (mySDKType == 1)   //广点通的SDK
+		if (mySDKType == (int)SDKType.GDTSDKType)   //广点通的SDK
         {
 			mJo.Call("LoadADInterstitia");
 			return;
@@ -58,12 +58,12 @@ public class Manager_SDK : MonoBehaviour
 	//加载激励广告
 	public void ShowRewardAd(Type_AD _ADType,bool bCheckTime = true)
 	{
-		if (mySDKType == 1)   //广点通的SDK
+		if (mySDKType == (int)SDKType.GDTSDKType)   //广点通的SDK
 		{
 			mJo.Call("LoadADRewardVideo", _ADType.ToString());
 			return;
 		}
-		if (mySDKType == 0)   //VIVO的SDK
+		if (mySDKType == (int)SDKType.VivoSDKType)   //VIVO的SDK
 		{
 			mJo.Call("LoadADRewardVideoByVivo", _ADType.ToString());
 			return;
@@ -73,12 +73,12 @@ public class Manager_SDK : MonoBehaviour
 	//加载Banner广告
 	public void ShowBannerAd()
 	{
-		if (mySDKType == 1)   //广点通的SDK
+		if (mySDKType == (int)SDKType.GDTSDKType)   //广点通的SDK
 		{
 			mJo.Call("LoadADBannerByGDT");
 			return;
 		}
-		if (mySDKType == 0)   //VIVO的SDK
+		if (mySDKType == (int)SDKType.VivoSDKType)   //VIVO的SDK
 		{
 			mJo.Call("LoadADBannerByVivo");
 			return;
