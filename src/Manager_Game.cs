@@ -663,16 +663,7 @@ public class Manager_Game : MonoBehaviour
         for (int _index = 0; _index < m_BallList.Count; _index++)
         {
             //回收小球
-            if (m_BallList[_index].BallType == Type_Ball.Type_Bomb)
-                m_BombList.Enqueue(m_BallList[_index]);
-            else
-                m_CollectList.Enqueue(m_BallList[_index]);
-            if (PowerList.Contains(m_BallList[_index].PowerNum))
-            {
-                PowerList.Remove(m_BallList[_index].PowerNum);
-            }
-            m_BallList[_index].CollectMe();
-            m_BallList.RemoveAt(_index--);
+            CollectBall(m_BallList[_index--]);
         }
     }
 
